@@ -109,7 +109,7 @@ public class GameOver : MonoBehaviour {
         SessionManager.current.Score2=scores[1];
         SessionManager.current.Score3=scores[2];
 
-        if(_bestScore < _currentScore){
+        if(SessionManager.current.BestScore < _currentScore){
             SessionManager.current.BestScore=_currentScore;
         }
 

@@ -1,0 +1,178 @@
+// Part of the plain stand-in for the Unity engine (not Unity itself): camera, renderers, materials, textures,
+// sprites, the animator and audio — recorded only, nothing is drawn or heard — plus WWW and the Android bridge.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public sealed class Camera : Behaviour
+    {
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float nearClipPlane { get; set; } = 0.3f;
+
+        /// <summary>An orthographic camera's ray: from the screen point on the near plane along the camera's forward.</summary>
+        public Ray ScreenPointToRay(Vector3 pos)
+        {
+            Transform t = transform;
+            float nx = pos.x / Screen.width * 2f - 1f, ny = pos.y / Screen.height * 2f - 1f, aspect = (float)Screen.width / Screen.height;
+            Vector3 p = t.position + t.right * (nx * orthographicSize * aspect) + t.up * (ny * orthographicSize) + t.forward * nearClipPlane;
+            return new Ray(p, t.forward);
+        }
+    }
+
+    /// <summary>Keeps the colours set on it.</summary>
+    public sealed class Material : Object
+    {
+        [NonSerialized] public readonly Dictionary<string, Color> Colors = new Dictionary<string, Color>();
+        public void SetColor(string name, Color value) => Colors[name] = value;
+    }
+
+    public class Renderer : Component
+    {
+        internal bool m_enabled = true;
+        internal Material m_material;
+        public bool enabled { get => m_enabled; set => m_enabled = value; }
+        /// <summary>The renderer's material (made on first use when none was set).</summary>
+        public Material material { get => m_material ?? (m_material = new Material { m_name = name }); set => m_material = value; }
+    }
+
+    public sealed class SkinnedMeshRenderer : Renderer { }
+
+    public sealed class Texture2D : Object
+    {
+        public int width { get; }
+        public int height { get; }
+        public Texture2D() : this(0, 0) { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
+            new Sprite { texture = texture, rect = rect, m_name = texture != null ? texture.name : "" };
+    }
+
+    public struct AnimatorStateInfo
+    {
+        public float normalizedTime { get; internal set; }
+    }
+
+    /// <summary>Keeps the triggers set (in order) and the last float and bool values.</summary>
+    public sealed class Animator : Behaviour
+    {
+        [NonSerialized] public readonly List<string> Triggers = new List<string>();
+        [NonSerialized] public readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
+        [NonSerialized] public readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
+        public float speed { get; set; } = 1f;
+        public void SetTrigger(string name) => Triggers.Add(name);
+        public void SetFloat(string name, float value) => Floats[name] = value;
+        /// <summary>Moves toward value as Unity's damped SetFloat does.</summary>
+        public void SetFloat(string name, float value, float dampTime, float deltaTime)
+        {
+            float cur = GetFloat(name);
+            Floats[name] = dampTime <= 0 ? value : cur + (value - cur) * Mathf.Clamp01(deltaTime / dampTime);
+        }
+        public float GetFloat(string name) => Floats.TryGetValue(name, out float v) ? v : 0f;
+        public void SetBool(string name, bool value) => Bools[name] = value;
+        /// <summary>A running clip of one second played at speed.</summary>
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = Time.time * speed };
+    }
+
+    public sealed class AudioClip : Object
+    {
+        /// <summary>Seconds; a one-shot Play counts as playing for this long.</summary>
+        public float length { get; set; } = 1f;
+    }
+
+    /// <summary>Keeps what was played; isPlaying lasts the clip's length unless looping.</summary>
+    public sealed class AudioSource : Behaviour
+    {
+        [NonSerialized] public readonly List<AudioClip> Played = new List<AudioClip>();
+        [NonSerialized] bool m_playing;
+        [NonSerialized] double m_startedAt;
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool isPlaying => m_playing && clip != null && (loop || Time.s_time < m_startedAt + clip.length);
+        public void Play() { m_playing = true; m_startedAt = Time.s_time; if (clip != null) Played.Add(clip); }
+        public void Stop() => m_playing = false;
+        public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) Played.Add(clip); }
+    }
+
+    public sealed class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) => m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
+        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
+    }
+
+    /// <summary>
+    /// A real HTTP request (GET, or POST with the form's fields) run in the background; yield it to wait. Frames run
+    /// faster than real time here, so the frame that resumes a coroutine waiting on it waits for the answer.
+    /// </summary>
+    public sealed class WWW
+    {
+        static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        volatile bool m_done;
+        string m_error, m_text = "";
+        byte[] m_bytes = new byte[0];
+
+        public WWW(string url) : this(url, (WWWForm)null) { }
+        public WWW(string url, WWWForm form)
+        {
+            this.url = url;
+            m_task = Task.Run(async () =>
+            {
+                try
+                {
+                    HttpResponseMessage r = form == null
+                        ? await s_http.GetAsync(url)
+                        : await s_http.PostAsync(url, new FormUrlEncodedContent(form.m_fields));
+                    m_bytes = await r.Content.ReadAsByteArrayAsync();
+                    m_text = System.Text.Encoding.UTF8.GetString(m_bytes);
+                    if (!r.IsSuccessStatusCode) m_error = (int)r.StatusCode + " " + r.ReasonPhrase;
+                }
+                catch (Exception e) { m_error = e is TaskCanceledException ? "Request timeout" : e.Message; }
+                m_done = true;
+            });
+        }
+
+        readonly string url;
+        readonly Task m_task;
+        public bool isDone => m_done;
+        internal bool Finish() { m_task.Wait(); return true; }
+        /// <summary>Null on success (2xx).</summary>
+        public string error => m_done ? m_error : null;
+        public string text => m_done ? m_text : "";
+        byte[] bytes => m_done ? m_bytes : new byte[0];
+        /// <summary>A texture with the PNG's width and height (from its IHDR), or null when the body is not a PNG.</summary>
+        public Texture2D texture
+        {
+            get
+            {
+                byte[] b = bytes;
+                if (b.Length < 24 || b[0] != 0x89 || b[1] != (byte)'P' || b[2] != (byte)'N' || b[3] != (byte)'G') return null;
+                int w = b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], h = b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23];
+                return new Texture2D(w, h) { m_name = url };
+            }
+        }
+    }
+
+    /// <summary>Off Android every call answers null or the default.</summary>
+    public class AndroidJavaObject
+    {
+        public T GetStatic<T>(string fieldName) => default;
+        public T Call<T>(string methodName, params object[] args) => default;
+        public T CallStatic<T>(string methodName, params object[] args) => default;
+    }
+
+    public sealed class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) { }
+    }
+}

@@ -1,0 +1,340 @@
+// Part of the plain stand-in for the Unity engine (not Unity itself): physics with plain axis-aligned boxes —
+// colliders, the character controller, trigger and collision messages, overlap and ray queries.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        internal bool m_enabled = true;
+        public bool enabled { get => m_enabled; set => m_enabled = value; }
+        public bool isTrigger { get; set; }
+        /// <summary>The world axis-aligned box.</summary>
+        public Bounds bounds => LocalBox(out Vector3 c, out Vector3 h) ? transform.WorldBounds(c, h) : new Bounds(transform.position, Vector3.zero);
+        internal virtual bool LocalBox(out Vector3 center, out Vector3 half) { center = half = Vector3.zero; return false; }
+        /// <summary>The Rigidbody on this object or its nearest parent that has one.</summary>
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.m_parent)
+                    if (t.m_go.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
+                return null;
+            }
+        }
+        internal bool Live => !m_destroyed && m_enabled && m_go.activeInHierarchy;
+        /// <summary>The Rigidbody or CharacterController that moves this collider, or null for a static one.</summary>
+        internal Component Body
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.m_parent)
+                    foreach (Component c in t.m_go.m_components)
+                        if ((c is Rigidbody || c is CharacterController) && !c.m_destroyed) return c;
+                return null;
+            }
+        }
+    }
+
+    public sealed class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        internal override bool LocalBox(out Vector3 c, out Vector3 h) { c = center; h = size * 0.5f; return true; }
+    }
+
+    /// <summary>Marks a moving body for the physics step (a driving car); it does not move the object itself.</summary>
+    public sealed class Rigidbody : Component { }
+
+    public struct ControllerColliderHit
+    {
+        public Collider collider { get; internal set; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+    }
+
+    public sealed class Collision
+    {
+        public Collider collider { get; internal set; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
+    }
+
+    /// <summary>
+    /// An upright box (2 radius wide and deep, height tall, around center). Move slides it in small steps, horizontal
+    /// first, then vertical; a solid collider stops it (OnControllerColliderHit), one below stands it on its top.
+    /// </summary>
+    public sealed class CharacterController : Collider
+    {
+        public float height { get; set; } = 2f;
+        public float radius { get; set; } = 0.5f;
+        public float stepOffset { get; set; } = 0.3f;
+        public Vector3 center { get; set; }
+        public bool isGrounded { get; private set; }
+        public Vector3 velocity { get; private set; }
+
+        internal override bool LocalBox(out Vector3 c, out Vector3 h)
+        {
+            c = center;
+            h = new Vector3(radius, height * 0.5f, radius);
+            return true;
+        }
+
+        Bounds BoxAt(Vector3 pos)
+        {
+            Vector3 s = transform.lossyScale;
+            return new Bounds(pos + Vector3.Scale(center, s), new Vector3(2 * radius * Math.Abs(s.x), height * Math.Abs(s.y), 2 * radius * Math.Abs(s.z)));
+        }
+
+        const float Eps = 0.001f, StepLength = 0.1f, GroundGap = 0.02f;
+
+        static float Flat(Vector3 v) => new Vector2(v.x, v.z).magnitude;
+
+        static bool Overlap(Bounds a, Bounds b) =>
+            a.min.x < b.max.x - Eps && a.max.x > b.min.x + Eps && a.min.y < b.max.y - Eps && a.max.y > b.min.y + Eps &&
+            a.min.z < b.max.z - Eps && a.max.z > b.min.z + Eps;
+
+        public void Move(Vector3 motion)
+        {
+            if (!Live) return;
+            Transform t = transform;
+            Vector3 start = t.position, pos = start;
+            var hits = new List<Collider>();
+
+            // Solid colliders near the whole move, without this object's own hierarchy.
+            Bounds sweep = BoxAt(start);
+            Bounds end = BoxAt(start + motion);
+            Vector3 lo = Vector3.Min(sweep.min, end.min) - Vector3.one, hi = Vector3.Max(sweep.max, end.max) + Vector3.one;
+            var near = new List<(Collider c, Bounds b)>();
+            Transform root = t;
+            foreach (Collider c in Physics.s_colliders)
+            {
+                if (c.isTrigger || !c.Live || c.transform.IsChildOf(root)) continue;
+                Bounds b = c.bounds;
+                if (b.max.x < lo.x || b.min.x > hi.x || b.max.y < lo.y || b.min.y > hi.y || b.max.z < lo.z || b.min.z > hi.z) continue;
+                near.Add((c, b));
+            }
+
+            // Horizontal, in steps; a collider that it starts to overlap, or already overlaps and moves deeper into, stops it.
+            Vector3 h = new Vector3(motion.x, 0, motion.z);
+            int n = Math.Max(1, (int)Math.Ceiling(h.magnitude / StepLength));
+            for (int i = 0; i < n && h != Vector3.zero; i++)
+            {
+                Vector3 next = pos + h / n;
+                Bounds before = BoxAt(pos), after = BoxAt(next);
+                Collider blocker = null;
+                float rise = 0;
+                foreach (var (c, b) in near)
+                    if (Overlap(after, b) && (!Overlap(before, b) || Flat(after.center - b.center) < Flat(before.center - b.center) - 1e-5f))
+                    { blocker = c; rise = b.max.y - after.min.y; break; }
+                if (blocker != null)
+                {
+                    hits.Add(blocker);
+                    // A step no higher than stepOffset is climbed, as Unity's controller does.
+                    Vector3 up = next + new Vector3(0, rise, 0);
+                    if (rise > 0 && rise <= stepOffset && !near.Exists(x => Overlap(BoxAt(up), x.b)))
+                    {
+                        pos = up;
+                        continue;
+                    }
+                    break;
+                }
+                pos = next;
+            }
+
+            // Vertical: down lands on the highest top it meets, up stops under a ceiling.
+            bool grounded = false;
+            Collider ground = null;
+            float dy = motion.y;
+            if (dy != 0)
+            {
+                n = Math.Max(1, (int)Math.Ceiling(Math.Abs(dy) / StepLength));
+                for (int i = 0; i < n; i++)
+                {
+                    Vector3 next = pos + new Vector3(0, dy / n, 0);
+                    Bounds before = BoxAt(pos), after = BoxAt(next);
+                    Collider blocker = null;
+                    float top = float.NegativeInfinity, bottom = float.PositiveInfinity;
+                    foreach (var (c, b) in near)
+                        if (Overlap(after, b) && !Overlap(before, b))
+                        {
+                            if (dy < 0 && b.max.y > top) { top = b.max.y; blocker = c; }
+                            if (dy > 0 && b.min.y < bottom) { bottom = b.min.y; blocker = c; }
+                        }
+                    if (blocker != null)
+                    {
+                        if (dy < 0)
+                        {
+                            pos = next;
+                            pos.y += top - after.min.y;
+                            grounded = true;
+                            ground = blocker;
+                        }
+                        else
+                        {
+                            pos.y += bottom - before.max.y;
+                            hits.Add(blocker);
+                        }
+                        break;
+                    }
+                    pos = next;
+                }
+            }
+            if (!grounded && dy <= 0)
+            {
+                // Standing on a top just below the box counts as grounded (and touching it when moving down).
+                Bounds box = BoxAt(pos);
+                foreach (var (c, b) in near)
+                    if (box.min.y >= b.max.y - Eps && box.min.y <= b.max.y + GroundGap &&
+                        box.min.x < b.max.x - Eps && box.max.x > b.min.x + Eps && box.min.z < b.max.z - Eps && box.max.z > b.min.z + Eps)
+                    {
+                        grounded = true;
+                        if (dy < 0) ground = c;
+                        break;
+                    }
+            }
+
+            t.position = pos;
+            isGrounded = grounded;
+            velocity = Time.deltaTime > 0 ? (pos - start) / Time.deltaTime : Vector3.zero;
+            if (ground != null) hits.Add(ground);
+            foreach (Collider c in hits)
+                if (Live) Engine.SendToObject(m_go, "OnControllerColliderHit", new ControllerColliderHit { collider = c }, true);
+        }
+    }
+
+    public static class Physics
+    {
+        internal static readonly List<Collider> s_colliders = new List<Collider>();
+        static HashSet<(Collider, Collider)> s_pairs = new HashSet<(Collider, Collider)>();
+
+        static bool Overlap(Bounds a, Bounds b) =>
+            a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y && a.min.z < b.max.z && a.max.z > b.min.z;
+
+        /// <summary>
+        /// One step: every collider under a Rigidbody or CharacterController is
+        /// tested against the others; overlaps that begin send OnTriggerEnter (a trigger on either side) or OnCollisionEnter
+        /// (both solid, one with a Rigidbody) to both objects, and trigger overlaps that end (or whose collider was disabled,
+        /// deactivated or destroyed) send OnTriggerExit to the sides still live.
+        /// </summary>
+        internal static void Step()
+        {
+            var live = new List<Collider>();
+            var bounds = new List<Bounds>();
+            var bodies = new List<Component>();
+            foreach (Collider c in s_colliders)
+                if (c.Live)
+                {
+                    live.Add(c);
+                    bounds.Add(c.bounds);
+                    bodies.Add(c.Body);
+                }
+
+            var now = new HashSet<(Collider, Collider)>();
+            var began = new List<(Collider, Collider)>();
+            for (int i = 0; i < live.Count; i++)
+            {
+                if (bodies[i] == null) continue;
+                for (int j = 0; j < live.Count; j++)
+                {
+                    if (i == j || (bodies[j] != null && j < i) || bodies[i] == bodies[j]) continue;
+                    if (!Overlap(bounds[i], bounds[j])) continue;
+                    Collider a = live[i], b = live[j];
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && !(bodies[i] is Rigidbody) && !(bodies[j] is Rigidbody)) continue;
+                    var key = a.m_id < b.m_id ? (a, b) : (b, a);
+                    now.Add(key);
+                    if (!s_pairs.Contains(key)) began.Add(key);
+                }
+            }
+
+            var ended = new List<(Collider, Collider)>();
+            foreach (var p in s_pairs)
+                if (!now.Contains(p)) ended.Add(p);
+            s_pairs = now;
+
+            foreach (var (a, b) in ended)
+                if (a.isTrigger || b.isTrigger)
+                {
+                    if (a.Live) Engine.SendToObject(a.m_go, "OnTriggerExit", b, true);
+                    if (b.Live) Engine.SendToObject(b.m_go, "OnTriggerExit", a, true);
+                }
+            foreach (var (a, b) in began)
+            {
+                if (a.isTrigger || b.isTrigger)
+                {
+                    if (a.Live && b.Live) Engine.SendToObject(a.m_go, "OnTriggerEnter", b, true);
+                    if (a.Live && b.Live) Engine.SendToObject(b.m_go, "OnTriggerEnter", a, true);
+                }
+                else
+                {
+                    if (a.Live && b.Live) Engine.SendToObject(a.m_go, "OnCollisionEnter", new Collision { collider = b }, true);
+                    if (a.Live && b.Live) Engine.SendToObject(b.m_go, "OnCollisionEnter", new Collision { collider = a }, true);
+                }
+            }
+        }
+
+        /// <summary>Every live collider (triggers too) whose box meets the sphere.</summary>
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
+        {
+            var list = new List<Collider>();
+            foreach (Collider c in s_colliders)
+            {
+                if (!c.Live) continue;
+                Bounds b = c.bounds;
+                if ((b.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) list.Add(c);
+            }
+            return list.ToArray();
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
+        /// <summary>The nearest live collider box (triggers too) that the ray meets within maxDistance.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            float best = maxDistance;
+            bool found = false;
+            foreach (Collider c in s_colliders)
+            {
+                if (!c.Live) continue;
+                Bounds b = c.bounds;
+                if (!RayBox(ray, b, out float d) || d > best) continue;
+                best = d;
+                found = true;
+                hitInfo = new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d };
+            }
+            return found;
+        }
+
+        // Slab test: the distance where the ray enters the box (0 when it starts inside).
+        static bool RayBox(Ray r, Bounds b, out float dist)
+        {
+            float tmin = 0, tmax = float.PositiveInfinity;
+            dist = 0;
+            Vector3 lo = b.min, hi = b.max;
+            for (int k = 0; k < 3; k++)
+            {
+                float o = r.origin[k], d = r.direction[k];
+                if (Math.Abs(d) < 1e-8f)
+                {
+                    if (o < lo[k] || o > hi[k]) return false;
+                    continue;
+                }
+                float t1 = (lo[k] - o) / d, t2 = (hi[k] - o) / d;
+                tmin = Math.Max(tmin, Math.Min(t1, t2));
+                tmax = Math.Min(tmax, Math.Max(t1, t2));
+                if (tmin > tmax) return false;
+            }
+            dist = tmin;
+            return true;
+        }
+    }
+}

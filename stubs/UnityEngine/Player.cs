@@ -1,0 +1,250 @@
+// Part of the plain stand-in for the Unity engine (not Unity itself): the host-facing Player API, time, input,
+// scenes, the application and platform, PlayerPrefs and the console output.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace UnityEngine
+{
+    /// <summary>What the host (playing the Unity player's part) calls.</summary>
+    public static class Player
+    {
+        /// <summary>Registers the builder that SceneManager.LoadScene(name) runs.</summary>
+        public static void RegisterScene(string name, Action build) => Engine.s_builders[name] = build;
+        /// <summary>Runs one frame: time, Start, FixedUpdate, Update, coroutines, Invoke, physics, LateUpdate, Destroy, a pending scene load.</summary>
+        public static void Frame() => Engine.Frame();
+        /// <summary>Takes root and its children out of every scene; Instantiate copies it back in.</summary>
+        public static GameObject MakePrefab(GameObject root) => Engine.MakePrefab(root);
+        /// <summary>Every live scene object (kept ones too), in creation order.</summary>
+        public static IEnumerable<GameObject> Objects => Engine.s_objects.FindAll(g => !g.m_destroyed);
+        /// <summary>Set by Application.Quit, after OnApplicationQuit was sent and PlayerPrefs saved.</summary>
+        public static bool QuitRequested { get; internal set; }
+    }
+
+    public static class Time
+    {
+        internal static double s_time;
+        static float s_timeScale = 1f;
+        internal static void Advance()
+        {
+            frameCount++;
+            deltaTime = s_timeScale / 60f;
+            s_time += deltaTime;
+        }
+        public static float time => (float)s_time;
+        public static float deltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float timeScale
+        {
+            get => s_timeScale;
+            set { if (value < 0) throw new ArgumentException("Time.timeScale can't be negative"); s_timeScale = value; }
+        }
+    }
+
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public TouchPhase phase { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Escape = 27, Space = 32, A = 97, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_nextKeys = new HashSet<KeyCode>(), s_keys = new HashSet<KeyCode>();
+        static readonly Queue<Touch[]> s_touchQueue = new Queue<Touch[]>();
+        static Touch[] s_touches = new Touch[0];
+
+        /// <summary>Host: GetKeyDown(key) is true during the next frame.</summary>
+        public static void PressKey(KeyCode key) => s_nextKeys.Add(key);
+        /// <summary>Host: appends one frame's touches; each Frame() takes one entry (or none).</summary>
+        public static void QueueTouches(params Touch[] touches) => s_touchQueue.Enqueue((Touch[])touches.Clone());
+
+        internal static void BeginFrame()
+        {
+            s_keys.Clear();
+            s_keys.UnionWith(s_nextKeys);
+            s_nextKeys.Clear();
+            s_touches = s_touchQueue.Count > 0 ? s_touchQueue.Dequeue() : new Touch[0];
+        }
+        internal static void EndFrame()
+        {
+            s_keys.Clear();
+            s_touches = new Touch[0];
+        }
+
+        public static bool GetKeyDown(KeyCode key) => s_keys.Contains(key);
+        public static int touchCount => s_touches.Length;
+        public static Touch GetTouch(int index) => s_touches[index];
+        public static Touch[] touches => (Touch[])s_touches.Clone();
+    }
+
+    public sealed class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; private set; }
+        public float progress { get; private set; }
+        internal void Complete() { isDone = true; progress = 1f; }
+    }
+
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WP8Player = 18 }
+
+    public static class Application
+    {
+        /// <summary>A desktop player unless the host sets another.</summary>
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static int targetFrameRate { get; set; } = -1;
+        public static void OpenURL(string url) => Debug.Print("OpenURL: " + url);
+        /// <summary>Sends OnApplicationQuit to every behaviour, saves PlayerPrefs and sets Player.QuitRequested.</summary>
+        public static void Quit()
+        {
+            foreach (MonoBehaviour b in new List<MonoBehaviour>(Engine.Behaviours))
+                if (!b.m_destroyed) Engine.Call(b, "OnApplicationQuit");
+            PlayerPrefs.Save();
+            Player.QuitRequested = true;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width => 1280;
+        public static int height => 720;
+    }
+
+    public static class SystemInfo
+    {
+        public static string operatingSystem => RuntimeInformation.OSDescription;
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+        public static int graphicsMemorySize => 0;
+    }
+
+    /// <summary>Kept in memory; the file (PLAYERPREFS_FILE, default ~/.rhinbo-playerprefs) is read at first use, written by Save.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> s_values;
+
+        static string FilePath
+        {
+            get
+            {
+                string p = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
+                return string.IsNullOrEmpty(p)
+                    ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".rhinbo-playerprefs") : p;
+            }
+        }
+
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (s_values != null) return s_values;
+                s_values = new Dictionary<string, object>();
+                if (File.Exists(FilePath))
+                    foreach (string line in File.ReadAllLines(FilePath))
+                    {
+                        string[] p = line.Split('\t');
+                        if (p.Length != 3) continue;
+                        string key = Unescape(p[1]), v = Unescape(p[2]);
+                        if (p[0] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) s_values[key] = i;
+                        else if (p[0] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) s_values[key] = f;
+                        else if (p[0] == "s") s_values[key] = v;
+                    }
+                return s_values;
+            }
+        }
+
+        // One entry a line: type (i, f, s), key and value, tab-separated, with \\, \t, \n and \r escaped.
+        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
+        static string Unescape(string s)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (s[i] != '\\' || i + 1 == s.Length) { sb.Append(s[i]); continue; }
+                char c = s[++i];
+                sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
+            }
+            return sb.ToString();
+        }
+
+        public static void Save()
+        {
+            var sb = new StringBuilder();
+            foreach (KeyValuePair<string, object> kv in Values)
+            {
+                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
+            }
+            string dir = Path.GetDirectoryName(Path.GetFullPath(FilePath));
+            if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
+            File.WriteAllText(FilePath, sb.ToString());
+        }
+
+        public static void SetInt(string key, int value) => Values[key] = value;
+        public static void SetFloat(string key, float value) => Values[key] = value;
+        public static void SetString(string key, string value) => Values[key] = value ?? "";
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+    }
+
+    /// <summary>Each call prints one line to standard output.</summary>
+    public static class Debug
+    {
+        internal static void Print(string line)
+        {
+            Console.Out.WriteLine(line.Replace("\r", "").Replace("\n", " | "));
+            Console.Out.Flush();
+        }
+        public static void Log(object message) => Print(message?.ToString() ?? "Null");
+        public static void LogWarning(object message) => Print("Warning: " + (message?.ToString() ?? "Null"));
+        public static void LogError(object message) => Print("Error: " + (message?.ToString() ?? "Null"));
+        /// <summary>One line: the exception and its stack, without the frames of the reflection call that ran the script.</summary>
+        public static void LogException(Exception e)
+        {
+            var lines = new List<string>();
+            foreach (string l in e.ToString().Replace("\r", "").Split('\n'))
+                if (!l.Contains("System.Reflection.") && !l.Contains("UnityEngine.Engine.")) lines.Add(l.Trim());
+            Print("Exception: " + string.Join("\n", lines));
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        /// <summary>During a frame the load happens at the end of it; outside a frame at once.</summary>
+        public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.LoadScene(sceneName);
+    }
+}
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok = 0 }
+
+    public static class Analytics
+    {
+        /// <summary>Prints one line: the event's name and its values.</summary>
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+        {
+            var sb = new StringBuilder("Analytics: " + customEventName);
+            if (eventData != null)
+                foreach (KeyValuePair<string, object> kv in eventData)
+                    sb.Append(' ').Append(kv.Key).Append('=').Append(Convert.ToString(kv.Value, CultureInfo.InvariantCulture));
+            Debug.Print(sb.ToString());
+            return AnalyticsResult.Ok;
+        }
+    }
+}
