@@ -1,0 +1,17 @@
+using Xunit;
+
+public class LoadingTests
+{
+	// Job 1: splash, the intro slides on the first launch only, then the Game scene's menu.
+	[Fact]
+	public void IntroSlidesInOnlyOnTheFirstLaunchThenTheMenuLoads()
+	{
+		Host host = new Host();
+		string first = host.Run("wait 4; show; wait 12; show");
+		Assert.Contains("IntroImage1 |", first);
+		Assert.Contains("GameScreen: Menu", first);
+
+		string second = host.Run("wait 4; show");
+		Assert.Contains("IntroImage1 at (1300.0, 0.0)", second);
+	}
+}
