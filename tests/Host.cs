@@ -5,7 +5,11 @@ using System.IO;
 // Runs the host (the start the README names) on typed commands, the way a player drives it.
 public sealed class Host
 {
-	public readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "rhinbo-test-" + Guid.NewGuid().ToString("N"));
+	// Each host gets its own saved data, in a folder that goes when the tests end.
+	static readonly string Folder = Directory.CreateTempSubdirectory("rhinbo-tests-").FullName;
+	static Host() { AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Folder, true); }
+
+	public readonly string PrefsFile = Path.Combine(Folder, Guid.NewGuid().ToString("N"));
 
 	// Starts the host, types the commands, and returns all it printed once it quits.
 	public string Run(string commands)
