@@ -8,8 +8,6 @@ namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     /// <summary>Base of everything the engine owns. A destroyed object compares equal to null and is false.</summary>
     public class Object
     {
@@ -118,14 +116,6 @@ namespace UnityEngine
             foreach (Component c in m_components)
                 if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             return null;
-        }
-
-        /// <summary>Calls the method on every MonoBehaviour of the (active) object.</summary>
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = activeInHierarchy && Engine.SendToObject(this, methodName, value, value != null);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 

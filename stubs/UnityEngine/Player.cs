@@ -207,7 +207,6 @@ namespace UnityEngine
             Console.Out.Flush();
         }
         public static void Log(object message) => Print(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Print("Warning: " + (message?.ToString() ?? "Null"));
         public static void LogError(object message) => Print("Error: " + (message?.ToString() ?? "Null"));
         /// <summary>One line: the exception and its stack, without the frames of the reflection call that ran the script.</summary>
         public static void LogException(Exception e)
