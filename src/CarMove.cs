@@ -66,5 +66,7 @@ public class CarMove : MonoBehaviour
 		Destroyed = true;
 		_isDriving = false;
 		_knock = dir.normalized * KnockForce;
+		// the wreck flies off: nothing runs into it again
+		GetComponent<Collider>().enabled = false;
 	}
 }

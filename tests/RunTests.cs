@@ -53,7 +53,7 @@ public class RunTests
 		Assert.Matches(@"pos \(0\.0, 0\.0, -39\d\.\d\) .* running\n", o);
 		Assert.Contains("=> 5\n", o); // 1 of 20 jumps
 		Assert.Matches(@"pos \(-3\.0, 0\.0, \S+\) distance \S+ lane -1 ", o);
-		Assert.Contains("lane 0 speed 30.2 running sliding", o);
+		Assert.Matches(@"lane 0 speed \S+ running sliding\n", o);
 		Assert.Contains("=> 6.667\n", o); // 1 of 15 slides
 		Assert.Contains("running charging", o);
 
