@@ -8,7 +8,7 @@ using Xunit;
 // The ad rotator (job 23) and the rules of its configuration (issue 6), through AdRotatorConfig and MyAdRotator.
 public class AdRotatorTests
 {
-	const string Start = "set SessionManager.current.IsTutorialCompleted true; wait 16";
+	const string Start = Host.Menu;
 	// Dies at the Start-S jump barrier, skips the save-me, and goes on (past the missions window if it comes) to game over.
 	const string ToGameOver = "tap; wait 9; click SaveMe.OnSkipClick; wait 1; click UIManager.OnForwardButtonPressed; wait 2";
 	const string Lists = "get AdRotatorConfig.current.bannerNetworks; get AdRotatorConfig.current.interstitialNetworks; "

@@ -5,6 +5,9 @@ using System.IO;
 // Runs the host (the start the README names) on typed commands, the way a player drives it.
 public sealed class Host
 {
+	// The menu of the Game scene on the start track (the tutorial is marked done before the first frame).
+	public const string Menu = "set SessionManager.current.IsTutorialCompleted true; wait 16";
+
 	// Each host gets its own saved data, in a folder that goes when the tests end.
 	static readonly string Folder = Directory.CreateTempSubdirectory("rhinbo-tests-").FullName;
 	static Host() { AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Folder, true); }

@@ -6,7 +6,7 @@ public class MenuTests
 {
 	// The start track's menu; then a run that dodges into the right lane's wall at z -380 and lies
 	// dead with the save-me window up (it opens about 3 s after the hit and counts down 5 s).
-	internal const string Menu = "set SessionManager.current.IsTutorialCompleted true; wait 16";
+	internal const string Menu = Host.Menu;
 	internal const string Death = Menu + "; tap; wait 0.6; key Right; wait 4";
 	// decline the save-me, leave the missions window (the score mission is done) and let the count-up end
 	internal const string GameOver = "click SaveMe.OnSkipClick; click UIManager.OnForwardButtonPressed; wait 3";

@@ -5,7 +5,7 @@ using Xunit;
 // The run on the start track Start-S (host/Scenes.cs) and the tracks spawned after it.
 public class RunTests
 {
-	const string Start = "set SessionManager.current.IsTutorialCompleted true; wait 16; ";
+	const string Start = Host.Menu + "; ";
 	// in the middle lane: jump the barrier (-220), slide under the next (-170); then about 14 before the parked car
 	const string ToCar = Start + "tap; wait 8; key Up; wait 1.9; key Down; wait 1.8; ";
 	// then charge the car and step round its wreck

@@ -5,7 +5,7 @@ using Xunit;
 // Jackets, shops, settings, leaderboards and the tutorial (jobs 17, 18, 19, 21, 22).
 public class ServiceTests
 {
-	const string Start = "set SessionManager.current.IsTutorialCompleted true; wait 16";
+	const string Start = Host.Menu;
 	const string Skips = "click Missions.OnSkipMissionClicked 0; wait 1; click Missions.OnSkipMissionClicked 1; wait 1; "
 		+ "click Missions.OnSkipMissionClicked 2; wait 8";
 
