@@ -31,7 +31,7 @@ public static class Program
             if (Player.QuitRequested)
                 return 0;
         }
-        Application.Quit();
+        Player.Quit();
         return 0;
     }
 

@@ -355,8 +355,8 @@ public static class Scenes
     //   -170          M     Slide barrier (from 2.2 up)
     //   -110          M     Car, parked (key A or Down close before it charges it)
     //    -60          all   CarTrigger: leaving it starts the Car (L, +40) and the Van (R, +60) towards -z
-    //   +100..+117    R     Ramp: 17 steps up to 4.76
-    //   +118..+160    R     VehicleRoof, top at y 5 (jump off it, then Down: ground pound)
+    //   +100..+121    R     Ramp: 21 steps up to 6
+    //   +121..+160    R     VehicleRoof, top at y 6, where RhinboShadow puts the shadow on a roof (jump off it, then Down: ground pound)
     //   +175, +190    L     Car, Van, parked (in reach of the ground pound)
     //   +200          all   S-Spawn: the next track at z +1000
     //   +250          L, R  Blockade (kills even in rage), BigCar
@@ -378,9 +378,9 @@ public static class Scenes
         Obstacle(t, "Slide barrier", "Wall", 0, -170, 2.2f, 3.6f, 1);
         Car(t, "Car", 0, -110, false);
         CarTrigger(t, -60, Car(t, "Car", -3, 40, true), Car(t, "Van", 3, 60, true));
-        for (int i = 0; i < 17; i++)
-            Obstacle(t, "Ramp", "Ramp", 3, 100.5f + i, 0, 0.28f * (i + 1), 1);
-        Obstacle(t, "VehicleRoof", "VehicleRoof", 3, 139, 0, 5, 42);
+        for (int i = 0; i < 21; i++)
+            Obstacle(t, "Ramp", "Ramp", 3, 100.5f + i, 0, 6f / 21 * (i + 1), 1);
+        Obstacle(t, "VehicleRoof", "VehicleRoof", 3, 140.5f, 0, 6, 39);
         Car(t, "Car", -3, 175, false);
         Car(t, "Van", -3, 190, false);
         Obstacle(t, "Blockade", "Blockade", -3, 250, 0, 4, 1);

@@ -65,8 +65,7 @@ public class CarMove : MonoBehaviour
 	{
 		Destroyed = true;
 		_isDriving = false;
-		_knock = dir.normalized * KnockForce;
-		// the wreck flies off: nothing runs into it again
-		GetComponent<Collider>().enabled = false;
+		// the wreck flies on and up, over Rhinbo's head
+		_knock = (dir.normalized + Vector3.up) * KnockForce;
 	}
 }

@@ -25,6 +25,8 @@ public class NewGame : MonoBehaviour
 		if ( IsLoaded && Icon.sprite != MyAdRotator.current.NewGameIcon )
 		{
 			Icon.sprite = MyAdRotator.current.NewGameIcon;
+			// shown at once if the menu is up; else UIManager shows it with the menu buttons
+			Icon.gameObject.SetActive(UIManager.current.TapToPlayText.activeSelf);
 		}
 	}
 

@@ -20,8 +20,16 @@ namespace UnityEngine
         public static GameObject MakePrefab(GameObject root) => Engine.MakePrefab(root);
         /// <summary>Every live scene object (kept ones too), in creation order.</summary>
         public static IEnumerable<GameObject> Objects => Engine.s_objects.FindAll(g => !g.m_destroyed);
-        /// <summary>Set by Application.Quit, after OnApplicationQuit was sent and PlayerPrefs saved.</summary>
+        /// <summary>Set by Quit, after OnApplicationQuit was sent and PlayerPrefs saved.</summary>
         public static bool QuitRequested { get; internal set; }
+        /// <summary>The player closes: sends OnApplicationQuit to every behaviour, saves PlayerPrefs and sets QuitRequested.</summary>
+        public static void Quit()
+        {
+            foreach (MonoBehaviour b in new List<MonoBehaviour>(Engine.Behaviours))
+                if (!b.m_destroyed) Engine.Call(b, "OnApplicationQuit");
+            PlayerPrefs.Save();
+            QuitRequested = true;
+        }
     }
 
     public static class Time
@@ -104,13 +112,11 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) => Debug.Print("OpenURL: " + url);
-        /// <summary>Sends OnApplicationQuit to every behaviour, saves PlayerPrefs and sets Player.QuitRequested.</summary>
+        /// <summary>The game quits: prints a line, then the player closes.</summary>
         public static void Quit()
         {
-            foreach (MonoBehaviour b in new List<MonoBehaviour>(Engine.Behaviours))
-                if (!b.m_destroyed) Engine.Call(b, "OnApplicationQuit");
-            PlayerPrefs.Save();
-            Player.QuitRequested = true;
+            Debug.Print("Quit");
+            Player.Quit();
         }
     }
 

@@ -15,7 +15,14 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
+        private float _fillAmount = 1f;
+
+        // kept within 0 and 1, as the engine does
+        public float fillAmount
+        {
+            get { return _fillAmount; }
+            set { _fillAmount = Mathf.Clamp01(value); }
+        }
     }
 
     /// <summary>The host presses buttons by calling the method they are wired to.</summary>
