@@ -9,80 +9,80 @@ namespace UnityEngine
 {
     internal static class Engine
     {
-        internal static readonly List<GameObject> s_objects = new List<GameObject>();
-        static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
-        static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
-        static readonly List<(Object obj, double at)> s_destroyQueue = new List<(Object, double)>();
-        internal static readonly Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
-        internal static bool s_building, s_inFrame;
-        static string s_pendingScene;
-        static readonly List<AsyncOperation> s_pendingOps = new List<AsyncOperation>();
-        static readonly Assembly s_engine = typeof(Object).Assembly;
+        internal static readonly List<GameObject> _objects = new List<GameObject>();
+        static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
+        static readonly List<Coroutine> _coroutines = new List<Coroutine>();
+        static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
+        static readonly List<(Object obj, double at)> _destroyQueue = new List<(Object, double)>();
+        internal static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
+        internal static bool _building, _inFrame;
+        static string _pendingScene;
+        static readonly List<AsyncOperation> _pendingOps = new List<AsyncOperation>();
+        static readonly Assembly _engine = typeof(Object).Assembly;
 
         sealed class InvokeEntry { public MonoBehaviour owner; public string name; public double at; public float rate; public bool dead; }
 
         // ---------------------------------------------------------------- registration and lifecycle
-        internal static void Register(GameObject go) => s_objects.Add(go);
+        internal static void Register(GameObject go) => _objects.Add(go);
 
         internal static void Added(Component c)
         {
             if (c is MonoBehaviour b)
             {
-                b.m_msgs = Messages.For(b.GetType());
-                s_behaviours.Add(b);
+                b._msgs = Messages.For(b.GetType());
+                _behaviours.Add(b);
             }
-            else if (c is Collider col) Physics.s_colliders.Add(col);
+            else if (c is Collider col) Physics._colliders.Add(col);
         }
 
         /// <summary>Brings the object and its children in line with their active state (Awake, OnEnable, OnDisable).</summary>
         internal static void Refresh(GameObject go)
         {
-            if (s_building || go.m_prefab) return;
+            if (_building || go._prefab) return;
             RefreshSelf(go);
-            foreach (Transform c in go.transform.m_children.ToArray()) Refresh(c.m_go);
+            foreach (Transform c in go.transform._children.ToArray()) Refresh(c._go);
         }
 
         internal static void RefreshSelf(GameObject go)
         {
-            if (s_building || go.m_prefab || go.m_destroyed) return;
-            foreach (Component c in go.m_components.ToArray())
+            if (_building || go._prefab || go._destroyed) return;
+            foreach (Component c in go._components.ToArray())
             {
-                if (!(c is MonoBehaviour b) || b.m_destroyed) continue;
+                if (!(c is MonoBehaviour b) || b._destroyed) continue;
                 bool active = go.activeInHierarchy;
-                if (active && !b.m_awoken) { b.m_awoken = true; Call(b, "Awake"); }
-                bool on = go.activeInHierarchy && b.m_enabled && !b.m_destroyed;
-                if (on && !b.m_onEnabled) { b.m_onEnabled = true; Call(b, "OnEnable"); }
-                else if (!on && b.m_onEnabled) { b.m_onEnabled = false; Call(b, "OnDisable"); }
+                if (active && !b._awoken) { b._awoken = true; Call(b, "Awake"); }
+                bool on = go.activeInHierarchy && b._enabled && !b._destroyed;
+                if (on && !b._onEnabled) { b._onEnabled = true; Call(b, "OnEnable"); }
+                else if (!on && b._onEnabled) { b._onEnabled = false; Call(b, "OnDisable"); }
                 if (!go.activeInHierarchy) StopCoroutines(b);
             }
         }
 
         static void StopCoroutines(MonoBehaviour b)
         {
-            foreach (Coroutine c in b.m_coroutines) c.m_done = true;
-            b.m_coroutines.Clear();
+            foreach (Coroutine c in b._coroutines) c._done = true;
+            b._coroutines.Clear();
         }
 
         // ---------------------------------------------------------------- messages
         internal sealed class Messages
         {
             public MethodInfo Update, LateUpdate, FixedUpdate;
-            static readonly Dictionary<Type, Messages> s_cache = new Dictionary<Type, Messages>();
+            static readonly Dictionary<Type, Messages> _cache = new Dictionary<Type, Messages>();
             public static Messages For(Type t)
             {
-                if (!s_cache.TryGetValue(t, out Messages m))
-                    s_cache[t] = m = new Messages { Update = Find(t, "Update", false), LateUpdate = Find(t, "LateUpdate", false), FixedUpdate = Find(t, "FixedUpdate", false) };
+                if (!_cache.TryGetValue(t, out Messages m))
+                    _cache[t] = m = new Messages { Update = Find(t, "Update", false), LateUpdate = Find(t, "LateUpdate", false), FixedUpdate = Find(t, "FixedUpdate", false) };
                 return m;
             }
         }
 
-        static readonly Dictionary<(Type, string, bool), MethodInfo> s_methods = new Dictionary<(Type, string, bool), MethodInfo>();
+        static readonly Dictionary<(Type, string, bool), MethodInfo> _methods = new Dictionary<(Type, string, bool), MethodInfo>();
 
         /// <summary>The method a message calls: by name, private ones too, with one parameter (withArg) or none.</summary>
         internal static MethodInfo Find(Type type, string name, bool withArg)
         {
-            if (s_methods.TryGetValue((type, name, withArg), out MethodInfo found)) return found;
+            if (_methods.TryGetValue((type, name, withArg), out MethodInfo found)) return found;
             MethodInfo none = null, one = null;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -93,7 +93,7 @@ namespace UnityEngine
                     if (n == 1 && one == null) one = m;
                 }
             found = withArg ? one ?? none : none;
-            s_methods[(type, name, withArg)] = found;
+            _methods[(type, name, withArg)] = found;
             return found;
         }
 
@@ -110,7 +110,7 @@ namespace UnityEngine
             try
             {
                 object r = m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg });
-                if (r is IEnumerator e && b.m_go.activeInHierarchy) StartCoroutine(b, e);
+                if (r is IEnumerator e && b._go.activeInHierarchy) StartCoroutine(b, e);
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
             catch (ArgumentException ex) { Debug.LogException(ex); }
@@ -120,69 +120,69 @@ namespace UnityEngine
         internal static bool SendToObject(GameObject go, string name, object arg, bool withArg)
         {
             bool any = false;
-            foreach (Component c in go.m_components.ToArray())
-                if (c is MonoBehaviour b && !b.m_destroyed && Call(b, name, arg, withArg)) any = true;
+            foreach (Component c in go._components.ToArray())
+                if (c is MonoBehaviour b && !b._destroyed && Call(b, name, arg, withArg)) any = true;
             return any;
         }
 
         // ---------------------------------------------------------------- coroutines
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { m_owner = owner };
-            c.m_stack.Push(routine);
-            owner.m_coroutines.Add(c);
-            s_coroutines.Add(c);
+            var c = new Coroutine { _owner = owner };
+            c._stack.Push(routine);
+            owner._coroutines.Add(c);
+            _coroutines.Add(c);
             Step(c);
             return c;
         }
 
         static void Step(Coroutine c)
         {
-            c.m_lastFrame = Time.frameCount;
-            c.m_wait = null;
-            while (!c.m_done)
+            c._lastFrame = Time.frameCount;
+            c._wait = null;
+            while (!c._done)
             {
-                IEnumerator top = c.m_stack.Peek();
+                IEnumerator top = c._stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); c.m_done = true; break; }
-                if (c.m_done) break;
+                catch (Exception e) { Debug.LogException(e); c._done = true; break; }
+                if (c._done) break;
                 if (!more)
                 {
-                    c.m_stack.Pop();
-                    if (c.m_stack.Count == 0) c.m_done = true;
+                    c._stack.Pop();
+                    if (c._stack.Count == 0) c._done = true;
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested) { c.m_stack.Push(nested); continue; }
-                if (y is WaitForSeconds w) c.m_resumeAt = (float)(Time.s_time + w.m_seconds);
-                c.m_wait = y;
+                if (y is IEnumerator nested) { c._stack.Push(nested); continue; }
+                if (y is WaitForSeconds w) c._resumeAt = (float)(Time._time + w._seconds);
+                c._wait = y;
                 return;
             }
-            c.m_owner.m_coroutines.Remove(c);
+            c._owner._coroutines.Remove(c);
         }
 
         static bool Ready(Coroutine c)
         {
-            switch (c.m_wait)
+            switch (c._wait)
             {
-                case WaitForSeconds _: return Time.s_time + 1e-6 >= c.m_resumeAt;
+                case WaitForSeconds _: return Time._time + 1e-6 >= c._resumeAt;
                 case WWW w: return w.Finish();
                 case AsyncOperation a: return a.isDone;
-                case Coroutine o: return o.m_done;
+                case Coroutine o: return o._done;
                 default: return true;
             }
         }
 
         static void RunCoroutines()
         {
-            foreach (Coroutine c in s_coroutines.ToArray())
+            foreach (Coroutine c in _coroutines.ToArray())
             {
-                if (c.m_done || c.m_lastFrame == Time.frameCount) continue;
-                if (c.m_owner.m_destroyed || !c.m_owner.m_go.activeInHierarchy) { c.m_done = true; continue; }
+                if (c._done || c._lastFrame == Time.frameCount) continue;
+                if (c._owner._destroyed || !c._owner._go.activeInHierarchy) { c._done = true; continue; }
                 if (Ready(c)) Step(c);
             }
-            s_coroutines.RemoveAll(c => c.m_done);
+            _coroutines.RemoveAll(c => c._done);
         }
 
         // ---------------------------------------------------------------- Invoke
@@ -193,34 +193,34 @@ namespace UnityEngine
                 Debug.LogError("Invoke repeat rate has to be larger than 0.00001F");
                 return;
             }
-            s_invokes.Add(new InvokeEntry { owner = owner, name = name, at = Time.s_time + time, rate = rate });
+            _invokes.Add(new InvokeEntry { owner = owner, name = name, at = Time._time + time, rate = rate });
         }
 
         static void RunInvokes()
         {
-            foreach (InvokeEntry e in s_invokes.ToArray())
+            foreach (InvokeEntry e in _invokes.ToArray())
             {
-                if (e.dead || e.owner.m_destroyed) { e.dead = true; continue; }
-                if (e.at > Time.s_time + 1e-6) continue;
+                if (e.dead || e.owner._destroyed) { e.dead = true; continue; }
+                if (e.at > Time._time + 1e-6) continue;
                 if (e.rate > 0) e.at += e.rate; else e.dead = true;
                 if (!Call(e.owner, e.name))
                     Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.name + " couldn't be called.");
             }
-            s_invokes.RemoveAll(e => e.dead);
+            _invokes.RemoveAll(e => e.dead);
         }
 
         // ---------------------------------------------------------------- Destroy
         internal static void QueueDestroy(Object obj, float t)
         {
             if (!Object.Alive(obj)) return;
-            s_destroyQueue.Add((obj, Time.s_time + t));
+            _destroyQueue.Add((obj, Time._time + t));
         }
 
         static void ProcessDestroys()
         {
-            if (s_destroyQueue.Count == 0) return;
+            if (_destroyQueue.Count == 0) return;
             var due = new List<Object>();
-            s_destroyQueue.RemoveAll(d => { if (d.at <= Time.s_time + 1e-6) { due.Add(d.obj); return true; } return false; });
+            _destroyQueue.RemoveAll(d => { if (d.at <= Time._time + 1e-6) { due.Add(d.obj); return true; } return false; });
             foreach (Object o in due) DestroyNow(o);
         }
 
@@ -232,53 +232,53 @@ namespace UnityEngine
                 var all = new List<GameObject>();
                 CollectTree(go, all);
                 foreach (GameObject g in all)
-                    foreach (Component c in g.m_components.ToArray())
-                        if (c is MonoBehaviour b && b.m_onEnabled) { b.m_onEnabled = false; Call(b, "OnDisable"); }
+                    foreach (Component c in g._components.ToArray())
+                        if (c is MonoBehaviour b && b._onEnabled) { b._onEnabled = false; Call(b, "OnDisable"); }
                 foreach (GameObject g in all)
-                    foreach (Component c in g.m_components.ToArray())
-                        if (c is MonoBehaviour b && b.m_awoken && !g.m_prefab) Call(b, "OnDestroy");
+                    foreach (Component c in g._components.ToArray())
+                        if (c is MonoBehaviour b && b._awoken && !g._prefab) Call(b, "OnDestroy");
                 foreach (GameObject g in all) Kill(g);
                 Transform t = go.transform;
-                t.m_parent?.m_children.Remove(t);
-                t.m_parent = null;
+                t._parent?._children.Remove(t);
+                t._parent = null;
             }
             else if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
             else if (obj is Component comp)
             {
                 if (comp is MonoBehaviour b)
                 {
-                    if (b.m_onEnabled) { b.m_onEnabled = false; Call(b, "OnDisable"); }
-                    if (b.m_awoken) Call(b, "OnDestroy");
+                    if (b._onEnabled) { b._onEnabled = false; Call(b, "OnDisable"); }
+                    if (b._awoken) Call(b, "OnDestroy");
                     StopCoroutines(b);
                 }
-                comp.m_destroyed = true;
-                comp.m_go.m_components.Remove(comp);
+                comp._destroyed = true;
+                comp._go._components.Remove(comp);
             }
-            else obj.m_destroyed = true;
+            else obj._destroyed = true;
             Compact();
         }
 
         static void CollectTree(GameObject go, List<GameObject> all)
         {
             all.Add(go);
-            foreach (Transform c in go.transform.m_children) CollectTree(c.m_go, all);
+            foreach (Transform c in go.transform._children) CollectTree(c._go, all);
         }
 
         static void Kill(GameObject g)
         {
-            foreach (Component c in g.m_components)
+            foreach (Component c in g._components)
             {
-                c.m_destroyed = true;
+                c._destroyed = true;
                 if (c is MonoBehaviour b) StopCoroutines(b);
             }
-            g.m_destroyed = true;
+            g._destroyed = true;
         }
 
         static void Compact()
         {
-            s_objects.RemoveAll(g => g.m_destroyed);
-            s_behaviours.RemoveAll(b => b.m_destroyed);
-            Physics.s_colliders.RemoveAll(c => c.m_destroyed);
+            _objects.RemoveAll(g => g._destroyed);
+            _behaviours.RemoveAll(b => b._destroyed);
+            Physics._colliders.RemoveAll(c => c._destroyed);
         }
 
         // ---------------------------------------------------------------- Instantiate
@@ -293,14 +293,14 @@ namespace UnityEngine
             GameObject root = CopyTree(src, null, map, made);
             foreach (KeyValuePair<Object, Object> kv in map)
                 if (kv.Key is Component sc) CopyFields(sc, kv.Value, map);
-            root.m_name = src.m_name + "(Clone)";
+            root._name = src._name + "(Clone)";
 
-            root.transform.m_localPosition = setPose ? pos : src.transform.position;
-            root.transform.m_localRotation = setPose ? rot : src.transform.rotation;
+            root.transform._localPosition = setPose ? pos : src.transform.position;
+            root.transform._localRotation = setPose ? rot : src.transform.rotation;
             foreach (GameObject g in made)
             {
                 Register(g);
-                foreach (Component c in g.m_components) if (!(c is Transform)) Added(c);
+                foreach (Component c in g._components) if (!(c is Transform)) Added(c);
             }
             Refresh(root);
             return (T)map[original];
@@ -308,7 +308,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Transform parentCopy, Dictionary<Object, Object> map, List<GameObject> made)
         {
-            var go = new GameObject(src.m_name, false) { m_tag = src.m_tag, m_active = src.m_active };
+            var go = new GameObject(src._name, false) { _tag = src._tag, _active = src._active };
             made.Add(go);
             map[src] = go;
             Transform st = src.transform, t = go.transform;
@@ -319,15 +319,15 @@ namespace UnityEngine
                 t = n;
             }
             map[st] = t;
-            if (parentCopy != null) { t.m_parent = parentCopy; parentCopy.m_children.Add(t); }
-            foreach (Component c in src.m_components)
+            if (parentCopy != null) { t._parent = parentCopy; parentCopy._children.Add(t); }
+            foreach (Component c in src._components)
             {
-                if (c is Transform || c.m_destroyed) continue;
+                if (c is Transform || c._destroyed) continue;
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 go.Attach(copy);
                 map[c] = copy;
             }
-            foreach (Transform child in st.m_children) CopyTree(child.m_go, t, map, made);
+            foreach (Transform child in st._children) CopyTree(child._go, t, map, made);
             return go;
         }
 
@@ -338,7 +338,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (NotSerialized(f) || f.IsInitOnly) continue;
-                    bool engine = t.Assembly == s_engine;
+                    bool engine = t.Assembly == _engine;
                     if (!engine && !IsSerialized(f)) continue;
                     object v = CopyValue(f.GetValue(src), map, depth);
                     if (v == null && !engine) v = DefaultFor(f.FieldType);
@@ -385,7 +385,7 @@ namespace UnityEngine
         static bool IsSerializableType(Type t, bool allowCollection)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.IsValueType && t.Assembly == s_engine) return true;
+            if (t.IsValueType && t.Assembly == _engine) return true;
             if (t.IsArray) return allowCollection && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
                 return allowCollection && IsSerializableType(t.GetGenericArguments()[0], false);
@@ -411,7 +411,7 @@ namespace UnityEngine
 
         internal static void FillSerializedDefaults(Component c)
         {
-            for (Type t = c.GetType(); t != null && t.Assembly != s_engine; t = t.BaseType)
+            for (Type t = c.GetType(); t != null && t.Assembly != _engine; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (IsSerialized(f) && f.GetValue(c) == null)
                         f.SetValue(c, DefaultFor(f.FieldType));
@@ -421,28 +421,28 @@ namespace UnityEngine
         internal static GameObject MakePrefab(GameObject root)
         {
             Transform t = root.transform;
-            t.m_parent?.m_children.Remove(t);
-            t.m_parent = null;
+            t._parent?._children.Remove(t);
+            t._parent = null;
             t.MarkDirty();
             var all = new List<GameObject>();
             CollectTree(root, all);
             foreach (GameObject g in all)
             {
-                g.m_prefab = true;
-                foreach (Component c in g.m_components)
+                g._prefab = true;
+                foreach (Component c in g._components)
                     if (c is MonoBehaviour b) StopCoroutines(b);
             }
-            s_objects.RemoveAll(g => g.m_prefab);
-            s_behaviours.RemoveAll(b => b.m_go.m_prefab);
-            Physics.s_colliders.RemoveAll(c => c.m_go.m_prefab);
+            _objects.RemoveAll(g => g._prefab);
+            _behaviours.RemoveAll(b => b._go._prefab);
+            Physics._colliders.RemoveAll(c => c._go._prefab);
             return root;
         }
 
         // ---------------------------------------------------------------- frame and scenes
         internal static void Frame()
         {
-            if (s_inFrame) throw new InvalidOperationException("Player.Frame() was called during a frame.");
-            s_inFrame = true;
+            if (_inFrame) throw new InvalidOperationException("Player.Frame() was called during a frame.");
+            _inFrame = true;
             Time.Advance();
             Input.BeginFrame();
             try
@@ -458,13 +458,13 @@ namespace UnityEngine
             }
             finally
             {
-                s_inFrame = false;
+                _inFrame = false;
                 Input.EndFrame();
             }
-            if (s_pendingScene != null)
+            if (_pendingScene != null)
             {
-                string name = s_pendingScene;
-                s_pendingScene = null;
+                string name = _pendingScene;
+                _pendingScene = null;
                 LoadNow(name);
             }
         }
@@ -474,10 +474,10 @@ namespace UnityEngine
             for (int pass = 0; pass < 16; pass++)
             {
                 bool any = false;
-                foreach (MonoBehaviour b in s_behaviours.ToArray())
-                    if (!b.m_destroyed && b.m_onEnabled && !b.m_started)
+                foreach (MonoBehaviour b in _behaviours.ToArray())
+                    if (!b._destroyed && b._onEnabled && !b._started)
                     {
-                        b.m_started = true;
+                        b._started = true;
                         any = true;
                         Call(b, "Start");
                     }
@@ -487,50 +487,50 @@ namespace UnityEngine
 
         static void RunPhase(Func<Messages, MethodInfo> pick)
         {
-            foreach (MonoBehaviour b in s_behaviours.ToArray())
+            foreach (MonoBehaviour b in _behaviours.ToArray())
             {
-                MethodInfo m = pick(b.m_msgs);
-                if (m != null && b.m_started && b.m_onEnabled && !b.m_destroyed) Invoke(b, m);
+                MethodInfo m = pick(b._msgs);
+                if (m != null && b._started && b._onEnabled && !b._destroyed) Invoke(b, m);
             }
         }
 
         internal static AsyncOperation LoadScene(string name)
         {
             var op = new AsyncOperation();
-            if (!s_builders.ContainsKey(name))
+            if (!_builders.ContainsKey(name))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
                 return op;
             }
-            s_pendingOps.Add(op);
-            if (s_inFrame) s_pendingScene = name;
+            _pendingOps.Add(op);
+            if (_inFrame) _pendingScene = name;
             else LoadNow(name);
             return op;
         }
 
         static void LoadNow(string name)
         {
-            var gone = s_objects.FindAll(g => !g.m_destroyed && !g.transform.root.gameObject.m_kept);
+            var gone = _objects.FindAll(g => !g._destroyed && !g.transform.root.gameObject._kept);
             foreach (GameObject g in gone) Kill(g);
             foreach (GameObject g in gone)
             {
                 Transform t = g.transform;
-                if (t.m_parent != null && !t.m_parent.m_go.m_destroyed) t.m_parent.m_children.Remove(t);
+                if (t._parent != null && !t._parent._go._destroyed) t._parent._children.Remove(t);
             }
             Compact();
-            s_invokes.RemoveAll(e => e.owner.m_destroyed);
-            s_coroutines.RemoveAll(c => c.m_done || c.m_owner.m_destroyed);
-            s_destroyQueue.RemoveAll(d => !Object.Alive(d.obj));
+            _invokes.RemoveAll(e => e.owner._destroyed);
+            _coroutines.RemoveAll(c => c._done || c._owner._destroyed);
+            _destroyQueue.RemoveAll(d => !Object.Alive(d.obj));
 
-            s_building = true;
-            try { s_builders[name](); }
-            finally { s_building = false; }
-            foreach (GameObject g in s_objects.ToArray()) RefreshSelf(g);
-            foreach (AsyncOperation op in s_pendingOps) op.Complete();
-            s_pendingOps.Clear();
-            if (!s_inFrame) ProcessDestroys();
+            _building = true;
+            try { _builders[name](); }
+            finally { _building = false; }
+            foreach (GameObject g in _objects.ToArray()) RefreshSelf(g);
+            foreach (AsyncOperation op in _pendingOps) op.Complete();
+            _pendingOps.Clear();
+            if (!_inFrame) ProcessDestroys();
         }
 
-        internal static IEnumerable<MonoBehaviour> Behaviours => s_behaviours;
+        internal static IEnumerable<MonoBehaviour> Behaviours => _behaviours;
     }
 }

@@ -32,11 +32,11 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        internal bool m_enabled = true;
-        internal Material m_material;
-        public bool enabled { get => m_enabled; set => m_enabled = value; }
+        internal bool _enabled = true;
+        internal Material _material;
+        public bool enabled { get => _enabled; set => _enabled = value; }
         /// <summary>The renderer's material (made on first use when none was set).</summary>
-        public Material material { get => m_material ?? (m_material = new Material { m_name = name }); set => m_material = value; }
+        public Material material { get => _material ?? (_material = new Material { _name = name }); set => _material = value; }
     }
 
     public sealed class SkinnedMeshRenderer : Renderer { }
@@ -54,7 +54,7 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, m_name = texture != null ? texture.name : "" };
+            new Sprite { texture = texture, rect = rect, _name = texture != null ? texture.name : "" };
     }
 
     public struct AnimatorStateInfo
@@ -93,21 +93,21 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         [NonSerialized] public readonly List<AudioClip> Played = new List<AudioClip>();
-        [NonSerialized] bool m_playing;
-        [NonSerialized] double m_startedAt;
+        [NonSerialized] bool _playing;
+        [NonSerialized] double _startedAt;
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public bool isPlaying => m_playing && clip != null && (loop || Time.s_time < m_startedAt + clip.length);
-        public void Play() { m_playing = true; m_startedAt = Time.s_time; if (clip != null) Played.Add(clip); }
-        public void Stop() => m_playing = false;
+        public bool isPlaying => _playing && clip != null && (loop || Time._time < _startedAt + clip.length);
+        public void Play() { _playing = true; _startedAt = Time._time; if (clip != null) Played.Add(clip); }
+        public void Stop() => _playing = false;
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) Played.Add(clip); }
     }
 
     public sealed class WWWForm
     {
-        internal readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string fieldName, string value) => m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
+        internal readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) => _fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
@@ -117,39 +117,39 @@ namespace UnityEngine
     /// </summary>
     public sealed class WWW
     {
-        static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-        volatile bool m_done;
-        string m_error, m_text = "";
-        byte[] m_bytes = new byte[0];
+        static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        volatile bool _done;
+        string _error, _text = "";
+        byte[] _bytes = new byte[0];
 
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            m_task = Task.Run(async () =>
+            _task = Task.Run(async () =>
             {
                 try
                 {
                     HttpResponseMessage r = form == null
-                        ? await s_http.GetAsync(url)
-                        : await s_http.PostAsync(url, new FormUrlEncodedContent(form.m_fields));
-                    m_bytes = await r.Content.ReadAsByteArrayAsync();
-                    m_text = System.Text.Encoding.UTF8.GetString(m_bytes);
-                    if (!r.IsSuccessStatusCode) m_error = (int)r.StatusCode + " " + r.ReasonPhrase;
+                        ? await _http.GetAsync(url)
+                        : await _http.PostAsync(url, new FormUrlEncodedContent(form._fields));
+                    _bytes = await r.Content.ReadAsByteArrayAsync();
+                    _text = System.Text.Encoding.UTF8.GetString(_bytes);
+                    if (!r.IsSuccessStatusCode) _error = (int)r.StatusCode + " " + r.ReasonPhrase;
                 }
-                catch (Exception e) { m_error = e is TaskCanceledException ? "Request timeout" : e.Message; }
-                m_done = true;
+                catch (Exception e) { _error = e is TaskCanceledException ? "Request timeout" : e.Message; }
+                _done = true;
             });
         }
 
         readonly string url;
-        readonly Task m_task;
-        public bool isDone => m_done;
-        internal bool Finish() { m_task.Wait(); return true; }
+        readonly Task _task;
+        public bool isDone => _done;
+        internal bool Finish() { _task.Wait(); return true; }
         /// <summary>Null on success (2xx).</summary>
-        public string error => m_done ? m_error : null;
-        public string text => m_done ? m_text : "";
-        byte[] bytes => m_done ? m_bytes : new byte[0];
+        public string error => _done ? _error : null;
+        public string text => _done ? _text : "";
+        byte[] bytes => _done ? _bytes : new byte[0];
         /// <summary>A texture with the PNG's width and height (from its IHDR), or null when the body is not a PNG.</summary>
         public Texture2D texture
         {
@@ -158,7 +158,7 @@ namespace UnityEngine
                 byte[] b = bytes;
                 if (b.Length < 24 || b[0] != 0x89 || b[1] != (byte)'P' || b[2] != (byte)'N' || b[3] != (byte)'G') return null;
                 int w = b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], h = b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23];
-                return new Texture2D(w, h) { m_name = url };
+                return new Texture2D(w, h) { _name = url };
             }
         }
     }

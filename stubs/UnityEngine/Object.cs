@@ -11,18 +11,18 @@ namespace UnityEngine
     /// <summary>Base of everything the engine owns. A destroyed object compares equal to null and is false.</summary>
     public class Object
     {
-        static int s_nextId;
-        [NonSerialized] internal int m_id = ++s_nextId;
-        [NonSerialized] internal bool m_destroyed;
-        [NonSerialized] internal string m_name = "";
+        static int _nextId;
+        [NonSerialized] internal int _id = ++_nextId;
+        [NonSerialized] internal bool _destroyed;
+        [NonSerialized] internal string _name = "";
 
         public string name { get => GetName(); set => SetName(value); }
-        internal virtual string GetName() => m_name;
-        internal virtual void SetName(string value) => m_name = value;
-        public int GetInstanceID() => m_id;
+        internal virtual string GetName() => _name;
+        internal virtual void SetName(string value) => _name = value;
+        public int GetInstanceID() => _id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        internal static bool Alive(Object o) => (object)o != null && !o.m_destroyed;
+        internal static bool Alive(Object o) => (object)o != null && !o._destroyed;
         public static implicit operator bool(Object o) => Alive(o);
         public static bool operator ==(Object a, Object b)
         {
@@ -32,7 +32,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object u ? this == u : o == null && !Alive(this);
-        public override int GetHashCode() => m_id;
+        public override int GetHashCode() => _id;
 
         /// <summary>Copies the object's whole hierarchy into the loaded scene (at the original's world pose), named name + "(Clone)".</summary>
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, false, default, default);
@@ -45,51 +45,51 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.m_kept = true;
+            if (go != null) go.transform.root.gameObject._kept = true;
         }
     }
 
     public sealed class GameObject : Object
     {
-        [NonSerialized] internal readonly List<Component> m_components = new List<Component>();
-        [NonSerialized] internal bool m_active = true, m_prefab, m_kept;
-        [NonSerialized] internal string m_tag = "Untagged";
+        [NonSerialized] internal readonly List<Component> _components = new List<Component>();
+        [NonSerialized] internal bool _active = true, _prefab, _kept;
+        [NonSerialized] internal string _tag = "Untagged";
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         internal GameObject(string name, bool joinScene)
         {
-            m_name = name;
+            _name = name;
             Attach(new Transform());
             if (joinScene) Engine.Register(this);
         }
 
         public GameObject gameObject => this;
-        public Transform transform => (Transform)m_components[0];
-        public string tag { get => m_tag; set => m_tag = value; }
-        public bool CompareTag(string tag) => m_tag == tag;
-        public bool activeSelf => m_active;
+        public Transform transform => (Transform)_components[0];
+        public string tag { get => _tag; set => _tag = value; }
+        public bool CompareTag(string tag) => _tag == tag;
+        public bool activeSelf => _active;
         public bool activeInHierarchy
         {
             get
             {
-                if (m_prefab || m_destroyed) return false;
-                for (Transform t = transform; t != null; t = t.m_parent)
-                    if (!t.m_go.m_active) return false;
+                if (_prefab || _destroyed) return false;
+                for (Transform t = transform; t != null; t = t._parent)
+                    if (!t._go._active) return false;
                 return true;
             }
         }
 
         public void SetActive(bool value)
         {
-            if (m_active == value) return;
-            m_active = value;
+            if (_active == value) return;
+            _active = value;
             Engine.Refresh(this);
         }
 
         internal void Attach(Component c)
         {
-            c.m_go = this;
-            m_components.Add(c);
+            c._go = this;
+            _components.Add(c);
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -113,50 +113,50 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type)
         {
-            foreach (Component c in m_components)
-                if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
+            foreach (Component c in _components)
+                if (!c._destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
     }
 
     public class Component : Object
     {
-        [NonSerialized] internal GameObject m_go;
-        public GameObject gameObject => m_go;
-        public Transform transform => m_go.transform;
-        public string tag { get => m_go.tag; set => m_go.tag = value; }
-        internal override string GetName() => m_go.m_name;
-        internal override void SetName(string value) => m_go.m_name = value;
-        public bool CompareTag(string tag) => m_go.m_tag == tag;
-        public T GetComponent<T>() => m_go.GetComponent<T>();
+        [NonSerialized] internal GameObject _go;
+        public GameObject gameObject => _go;
+        public Transform transform => _go.transform;
+        public string tag { get => _go.tag; set => _go.tag = value; }
+        internal override string GetName() => _go._name;
+        internal override void SetName(string value) => _go._name = value;
+        public bool CompareTag(string tag) => _go._tag == tag;
+        public T GetComponent<T>() => _go.GetComponent<T>();
     }
 
     public class Behaviour : Component
     {
-        internal bool m_enabled = true;
+        internal bool _enabled = true;
         public bool enabled
         {
-            get => m_enabled;
+            get => _enabled;
             set
             {
-                if (m_enabled == value) return;
-                m_enabled = value;
-                if (this is MonoBehaviour) Engine.RefreshSelf(m_go);
+                if (_enabled == value) return;
+                _enabled = value;
+                if (this is MonoBehaviour) Engine.RefreshSelf(_go);
             }
         }
-        public bool isActiveAndEnabled => m_enabled && m_go.activeInHierarchy;
+        public bool isActiveAndEnabled => _enabled && _go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        [NonSerialized] internal bool m_awoken, m_onEnabled, m_started;
-        [NonSerialized] internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
-        [NonSerialized] internal Engine.Messages m_msgs;
+        [NonSerialized] internal bool _awoken, _onEnabled, _started;
+        [NonSerialized] internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
+        [NonSerialized] internal Engine.Messages _msgs;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new ArgumentNullException(nameof(routine));
-            if (!m_go.activeInHierarchy)
+            if (!_go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
@@ -165,8 +165,8 @@ namespace UnityEngine
         }
         public void StopAllCoroutines()
         {
-            foreach (Coroutine c in m_coroutines) c.m_done = true;
-            m_coroutines.Clear();
+            foreach (Coroutine c in _coroutines) c._done = true;
+            _coroutines.Clear();
         }
 
         /// <summary>Calls the method by name after time seconds of scaled time (also while disabled or inactive).</summary>
@@ -179,17 +179,17 @@ namespace UnityEngine
     /// <summary>Waits the given seconds of scaled time (Time.time).</summary>
     public sealed class WaitForSeconds : YieldInstruction
     {
-        internal readonly float m_seconds;
-        public WaitForSeconds(float seconds) { m_seconds = seconds; }
+        internal readonly float _seconds;
+        public WaitForSeconds(float seconds) { _seconds = seconds; }
     }
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal MonoBehaviour m_owner;
-        internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
-        internal object m_wait;
-        internal float m_resumeAt;
-        internal int m_lastFrame = -1;
-        internal bool m_done;
+        internal MonoBehaviour _owner;
+        internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+        internal object _wait;
+        internal float _resumeAt;
+        internal int _lastFrame = -1;
+        internal bool _done;
     }
 }

@@ -7,8 +7,8 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        internal bool m_enabled = true;
-        public bool enabled { get => m_enabled; set => m_enabled = value; }
+        internal bool _enabled = true;
+        public bool enabled { get => _enabled; set => _enabled = value; }
         public bool isTrigger { get; set; }
         /// <summary>The world axis-aligned box.</summary>
         public Bounds bounds => LocalBox(out Vector3 c, out Vector3 h) ? transform.WorldBounds(c, h) : new Bounds(transform.position, Vector3.zero);
@@ -18,20 +18,20 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = transform; t != null; t = t.m_parent)
-                    if (t.m_go.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
+                for (Transform t = transform; t != null; t = t._parent)
+                    if (t._go.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
                 return null;
             }
         }
-        internal bool Live => !m_destroyed && m_enabled && m_go.activeInHierarchy;
+        internal bool Live => !_destroyed && _enabled && _go.activeInHierarchy;
         /// <summary>The Rigidbody or CharacterController that moves this collider, or null for a static one.</summary>
         internal Component Body
         {
             get
             {
-                for (Transform t = transform; t != null; t = t.m_parent)
-                    foreach (Component c in t.m_go.m_components)
-                        if ((c is Rigidbody || c is CharacterController) && !c.m_destroyed) return c;
+                for (Transform t = transform; t != null; t = t._parent)
+                    foreach (Component c in t._go._components)
+                        if ((c is Rigidbody || c is CharacterController) && !c._destroyed) return c;
                 return null;
             }
         }
@@ -115,7 +115,7 @@ namespace UnityEngine
             Vector3 lo = Vector3.Min(sweep.min, end.min) - Vector3.one, hi = Vector3.Max(sweep.max, end.max) + Vector3.one;
             var near = new List<(Collider c, Bounds b)>();
             Transform root = t;
-            foreach (Collider c in Physics.s_colliders)
+            foreach (Collider c in Physics._colliders)
             {
                 if (c.isTrigger || !c.Live || c.transform.IsChildOf(root)) continue;
                 Bounds b = c.bounds;
@@ -207,14 +207,14 @@ namespace UnityEngine
             velocity = Time.deltaTime > 0 ? (pos - start) / Time.deltaTime : Vector3.zero;
             if (ground != null) hits.Add(ground);
             foreach (Collider c in hits)
-                if (Live) Engine.SendToObject(m_go, "OnControllerColliderHit", new ControllerColliderHit { collider = c }, true);
+                if (Live) Engine.SendToObject(_go, "OnControllerColliderHit", new ControllerColliderHit { collider = c }, true);
         }
     }
 
     public static class Physics
     {
-        internal static readonly List<Collider> s_colliders = new List<Collider>();
-        static HashSet<(Collider, Collider)> s_pairs = new HashSet<(Collider, Collider)>();
+        internal static readonly List<Collider> _colliders = new List<Collider>();
+        static HashSet<(Collider, Collider)> _pairs = new HashSet<(Collider, Collider)>();
 
         static bool Overlap(Bounds a, Bounds b) =>
             a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y && a.min.z < b.max.z && a.max.z > b.min.z;
@@ -230,7 +230,7 @@ namespace UnityEngine
             var live = new List<Collider>();
             var bounds = new List<Bounds>();
             var bodies = new List<Component>();
-            foreach (Collider c in s_colliders)
+            foreach (Collider c in _colliders)
                 if (c.Live)
                 {
                     live.Add(c);
@@ -250,34 +250,34 @@ namespace UnityEngine
                     Collider a = live[i], b = live[j];
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !(bodies[i] is Rigidbody) && !(bodies[j] is Rigidbody)) continue;
-                    var key = a.m_id < b.m_id ? (a, b) : (b, a);
+                    var key = a._id < b._id ? (a, b) : (b, a);
                     now.Add(key);
-                    if (!s_pairs.Contains(key)) began.Add(key);
+                    if (!_pairs.Contains(key)) began.Add(key);
                 }
             }
 
             var ended = new List<(Collider, Collider)>();
-            foreach (var p in s_pairs)
+            foreach (var p in _pairs)
                 if (!now.Contains(p)) ended.Add(p);
-            s_pairs = now;
+            _pairs = now;
 
             foreach (var (a, b) in ended)
                 if (a.isTrigger || b.isTrigger)
                 {
-                    if (a.Live) Engine.SendToObject(a.m_go, "OnTriggerExit", b, true);
-                    if (b.Live) Engine.SendToObject(b.m_go, "OnTriggerExit", a, true);
+                    if (a.Live) Engine.SendToObject(a._go, "OnTriggerExit", b, true);
+                    if (b.Live) Engine.SendToObject(b._go, "OnTriggerExit", a, true);
                 }
             foreach (var (a, b) in began)
             {
                 if (a.isTrigger || b.isTrigger)
                 {
-                    if (a.Live && b.Live) Engine.SendToObject(a.m_go, "OnTriggerEnter", b, true);
-                    if (a.Live && b.Live) Engine.SendToObject(b.m_go, "OnTriggerEnter", a, true);
+                    if (a.Live && b.Live) Engine.SendToObject(a._go, "OnTriggerEnter", b, true);
+                    if (a.Live && b.Live) Engine.SendToObject(b._go, "OnTriggerEnter", a, true);
                 }
                 else
                 {
-                    if (a.Live && b.Live) Engine.SendToObject(a.m_go, "OnCollisionEnter", new Collision { collider = b }, true);
-                    if (a.Live && b.Live) Engine.SendToObject(b.m_go, "OnCollisionEnter", new Collision { collider = a }, true);
+                    if (a.Live && b.Live) Engine.SendToObject(a._go, "OnCollisionEnter", new Collision { collider = b }, true);
+                    if (a.Live && b.Live) Engine.SendToObject(b._go, "OnCollisionEnter", new Collision { collider = a }, true);
                 }
             }
         }
@@ -286,7 +286,7 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             var list = new List<Collider>();
-            foreach (Collider c in s_colliders)
+            foreach (Collider c in _colliders)
             {
                 if (!c.Live) continue;
                 Bounds b = c.bounds;
@@ -302,7 +302,7 @@ namespace UnityEngine
             hitInfo = default;
             float best = maxDistance;
             bool found = false;
-            foreach (Collider c in s_colliders)
+            foreach (Collider c in _colliders)
             {
                 if (!c.Live) continue;
                 Bounds b = c.bounds;

@@ -13,20 +13,20 @@ namespace UnityEngine
     public static class Player
     {
         /// <summary>Registers the builder that SceneManager.LoadScene(name) runs.</summary>
-        public static void RegisterScene(string name, Action build) => Engine.s_builders[name] = build;
+        public static void RegisterScene(string name, Action build) => Engine._builders[name] = build;
         /// <summary>Runs one frame: time, Start, FixedUpdate, Update, coroutines, Invoke, physics, LateUpdate, Destroy, a pending scene load.</summary>
         public static void Frame() => Engine.Frame();
         /// <summary>Takes root and its children out of every scene; Instantiate copies it back in.</summary>
         public static GameObject MakePrefab(GameObject root) => Engine.MakePrefab(root);
         /// <summary>Every live scene object (kept ones too), in creation order.</summary>
-        public static IEnumerable<GameObject> Objects => Engine.s_objects.FindAll(g => !g.m_destroyed);
+        public static IEnumerable<GameObject> Objects => Engine._objects.FindAll(g => !g._destroyed);
         /// <summary>Set by Quit, after OnApplicationQuit was sent and PlayerPrefs saved.</summary>
         public static bool QuitRequested { get; internal set; }
         /// <summary>The player closes: sends OnApplicationQuit to every behaviour, saves PlayerPrefs and sets QuitRequested.</summary>
         public static void Quit()
         {
             foreach (MonoBehaviour b in new List<MonoBehaviour>(Engine.Behaviours))
-                if (!b.m_destroyed) Engine.Call(b, "OnApplicationQuit");
+                if (!b._destroyed) Engine.Call(b, "OnApplicationQuit");
             PlayerPrefs.Save();
             QuitRequested = true;
         }
@@ -34,21 +34,21 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double s_time;
-        static float s_timeScale = 1f;
+        internal static double _time;
+        static float _timeScale = 1f;
         internal static void Advance()
         {
             frameCount++;
-            deltaTime = s_timeScale / 60f;
-            s_time += deltaTime;
+            deltaTime = _timeScale / 60f;
+            _time += deltaTime;
         }
-        public static float time => (float)s_time;
+        public static float time => (float)_time;
         public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale
         {
-            get => s_timeScale;
-            set { if (value < 0) throw new ArgumentException("Time.timeScale can't be negative"); s_timeScale = value; }
+            get => _timeScale;
+            set { if (value < 0) throw new ArgumentException("Time.timeScale can't be negative"); _timeScale = value; }
         }
     }
 
@@ -69,32 +69,32 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> s_nextKeys = new HashSet<KeyCode>(), s_keys = new HashSet<KeyCode>();
-        static readonly Queue<Touch[]> s_touchQueue = new Queue<Touch[]>();
-        static Touch[] s_touches = new Touch[0];
+        static readonly HashSet<KeyCode> _nextKeys = new HashSet<KeyCode>(), _keys = new HashSet<KeyCode>();
+        static readonly Queue<Touch[]> _touchQueue = new Queue<Touch[]>();
+        static Touch[] _touches = new Touch[0];
 
         /// <summary>Host: GetKeyDown(key) is true during the next frame.</summary>
-        public static void PressKey(KeyCode key) => s_nextKeys.Add(key);
+        public static void PressKey(KeyCode key) => _nextKeys.Add(key);
         /// <summary>Host: appends one frame's touches; each Frame() takes one entry (or none).</summary>
-        public static void QueueTouches(params Touch[] touches) => s_touchQueue.Enqueue((Touch[])touches.Clone());
+        public static void QueueTouches(params Touch[] touches) => _touchQueue.Enqueue((Touch[])touches.Clone());
 
         internal static void BeginFrame()
         {
-            s_keys.Clear();
-            s_keys.UnionWith(s_nextKeys);
-            s_nextKeys.Clear();
-            s_touches = s_touchQueue.Count > 0 ? s_touchQueue.Dequeue() : new Touch[0];
+            _keys.Clear();
+            _keys.UnionWith(_nextKeys);
+            _nextKeys.Clear();
+            _touches = _touchQueue.Count > 0 ? _touchQueue.Dequeue() : new Touch[0];
         }
         internal static void EndFrame()
         {
-            s_keys.Clear();
-            s_touches = new Touch[0];
+            _keys.Clear();
+            _touches = new Touch[0];
         }
 
-        public static bool GetKeyDown(KeyCode key) => s_keys.Contains(key);
-        public static int touchCount => s_touches.Length;
-        public static Touch GetTouch(int index) => s_touches[index];
-        public static Touch[] touches => (Touch[])s_touches.Clone();
+        public static bool GetKeyDown(KeyCode key) => _keys.Contains(key);
+        public static int touchCount => _touches.Length;
+        public static Touch GetTouch(int index) => _touches[index];
+        public static Touch[] touches => (Touch[])_touches.Clone();
     }
 
     public sealed class AsyncOperation : YieldInstruction
@@ -136,7 +136,7 @@ namespace UnityEngine
     /// <summary>Kept in memory; the file (PLAYERPREFS_FILE, default ~/.rhinbo-playerprefs) is read at first use, written by Save.</summary>
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> s_values;
+        static Dictionary<string, object> _values;
 
         static string FilePath
         {
@@ -152,19 +152,19 @@ namespace UnityEngine
         {
             get
             {
-                if (s_values != null) return s_values;
-                s_values = new Dictionary<string, object>();
+                if (_values != null) return _values;
+                _values = new Dictionary<string, object>();
                 if (File.Exists(FilePath))
                     foreach (string line in File.ReadAllLines(FilePath))
                     {
                         string[] p = line.Split('\t');
                         if (p.Length != 3) continue;
                         string key = Unescape(p[1]), v = Unescape(p[2]);
-                        if (p[0] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) s_values[key] = i;
-                        else if (p[0] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) s_values[key] = f;
-                        else if (p[0] == "s") s_values[key] = v;
+                        if (p[0] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) _values[key] = i;
+                        else if (p[0] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) _values[key] = f;
+                        else if (p[0] == "s") _values[key] = v;
                     }
-                return s_values;
+                return _values;
             }
         }
 
