@@ -12,7 +12,7 @@ public class MissionFactory
         if (_missionSetLevel == 0) {
             if (_taskIndex == 0) {
                 missionEvents = MissionTask.MissionEvents.Score;
-                goal = 30f;
+                goal = 300f;
                 taskText = "Score 300 Points in one run";
                 weight = 33f;
                 repeetable = false;
@@ -548,7 +548,7 @@ public class MissionFactory
             }
             if (_taskIndex == 1) {
                 missionEvents = MissionTask.MissionEvents.CollectCoinWithMagnet;
-                goal = 200f;
+                goal = 80f;
                 taskText = "Collect 80 Coins with Magnets in one run";
                 weight = 8f;
                 repeetable = false;

@@ -138,7 +138,7 @@ public class AdRotatorTests
 	}
 
 	// Rule (cross promotion): ngi-, ngl- and ngt- carry the icon URL, the link and the title; once the icon has
-	// loaded the menu shows it and a click opens the link.
+	// loaded every menu shows it (not the run) and a click opens the link.
 	[Fact]
 	public void ACrossPromotionLoadsItsIconAndOpensItsLink()
 	{
@@ -147,11 +147,14 @@ public class AdRotatorTests
 			+ " ngt-" + B64("Promo"), out string url))
 		{
 			string output = new Host().Run("set AdRotatorConfig.current.ConfigURL " + url + "; " + Start
-				+ "; get NewGame.current.IsLoaded; get MyAdRotator.current.NewGameTitle; click UIManager.OpenShop; "
-				+ "click UIManager.OnBackButtonPressed; show; click NewGame.OnClick");
-			Assert.Contains("\nTrue\nPromo\n", output);
-			Assert.Contains("MissionsButton NewGameIcon CoinsBar", output);
-			Assert.Contains("OpenURL: https://example.org/promo", output);
+				+ "; get NewGame.current.IsLoaded; get MyAdRotator.current.NewGameTitle; show; click NewGame.OnClick; tap; wait 1; show; "
+				+ "click UIManager.OnPauseClick; show; click UIManager.LoadMainMenu; wait 1; show");
+			string[] shows = output.Split("GameScreen: ");
+			Assert.Contains("\nTrue\nPromo\n", shows[0]);
+			Assert.Contains("MissionsButton NewGameIcon CoinsBar", shows[1]);
+			Assert.Contains("OpenURL: https://example.org/promo", shows[1]);
+			Assert.DoesNotContain("NewGameIcon", shows[2] + shows[3]);
+			Assert.Contains("MissionsButton NewGameIcon CoinsBar", shows[4]);
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -8,7 +9,7 @@ public class MenuTests
 	// dead with the save-me window up (it opens about 3 s after the hit and counts down 5 s).
 	internal const string Menu = Host.Menu;
 	internal const string Death = Menu + "; tap; wait 0.6; key Right; wait 4";
-	// decline the save-me, leave the missions window (the score mission is done) and let the count-up end
+	// decline the save-me, leave the missions window if a mission is done, and let the count-up end
 	internal const string GameOver = "click SaveMe.OnSkipClick; click UIManager.OnForwardButtonPressed; wait 3";
 
 	// Job 11: a death opens the save-me window; paying a buck revives Rhinbo running on the next track.
@@ -32,7 +33,8 @@ public class MenuTests
 	{
 		// the second death comes 7 to 14 s after the revival, whichever track was spawned: pay once it is up
 		string pay = string.Concat(Enumerable.Repeat("; wait 1; click SaveMe.OnPayClick", 12));
-		string output = new Host().Run(Death + "; click SaveMe.OnVideoClick; wait 1; show; wait 4" + pay + "; show; key Escape; show");
+		string output = new Host().Run(Death + "; click SaveMe.OnVideoClick; wait 1; show; wait 4" + pay + "; show; key Escape; show; "
+			+ "click SaveMe.OnSkipClick; click UIManager.OnForwardButtonPressed; wait 3; click UIManager.OpenShop; click UIManager.OnBackButtonPressed; show");
 		Assert.Contains("rewarded video shown", output);
 		string[] shows = output.Split("GameScreen: ");
 		Assert.StartsWith("Game\n", shows[1]);
@@ -41,6 +43,9 @@ public class MenuTests
 		Assert.DoesNotContain("SaveMeWindow", shows[2]);
 		Assert.StartsWith("SaveMe\nWindow SaveMeWindow: Title=Save me? | [PayButton] | [SkipButton] | Price=2 |", shows[3]);
 		Assert.Contains("Bucks: 0", shows[3]);
+		// a shop opened from game over goes back there
+		Assert.StartsWith("GameOver\nWindow GameOverWindow", shows[4]);
+		Assert.Contains("Buttons: ShopButton RetryButton HomeButton", shows[4]);
 	}
 
 	// Issue 5: the save-me countdown runs down and ends the run, no bucks taken.
@@ -52,7 +57,7 @@ public class MenuTests
 		Assert.Equal(2, counts.Length);
 		Assert.True(counts[1] <= counts[0] - 2, output);
 		string last = output.Substring(output.LastIndexOf("GameScreen:"));
-		Assert.Contains("GameScreen: GameOverMissions", last);
+		Assert.Contains("GameScreen: GameOver\n", last);
 		Assert.DoesNotContain("SaveMeWindow", last);
 		Assert.Contains("dead", last);
 		Assert.Contains("Bucks: 5", last);
@@ -64,7 +69,7 @@ public class MenuTests
 	{
 		string output = new Host().Run(Menu + "; tap; wait 0.6; set Rhinbo.current.transform.position 20,0,-400; wait 3; show");
 		Assert.DoesNotContain("SaveMe", output);
-		Assert.Contains("GameScreen: GameOverMissions", output);
+		Assert.Contains("GameScreen: GameOver\n", output);
 		Assert.Matches(@"Rhinbo: pos \(.*, -\d{2,}\.\d, .* dead", output);
 	}
 
@@ -121,8 +126,8 @@ public class MenuTests
 		Assert.NotEqual(positions[1], positions[2]);
 	}
 
-	// Job 16: a run that ends with a keycard opens the mystery box; a tapped box gives a prize and
-	// spends the keycard.
+	// Job 16: a run that ends with a keycard opens the mystery box; a tapped box gives the prize its text
+	// names and spends the keycard.
 	[Fact]
 	public void KeycardOpensTheMysteryBoxAfterTheRunAndABoxGivesAPrize()
 	{
@@ -133,8 +138,11 @@ public class MenuTests
 		Assert.StartsWith("MysteryBox\nWindow MysteryBoxes: Keycards=x 1 | TapToUnlock=Tap a box to unlock it", shows[1]);
 		Assert.Contains("Keycards=x 0 | Prize=You got ", shows[2]);
 		int[] values = shows[2].Split('\n').Reverse().Skip(1).Take(6).Select(int.Parse).Reverse().ToArray();
-		Assert.Equal(0, values[0]);
-		Assert.True(values.Skip(1).Sum() > 0, output);
+		Match prize = Regex.Match(shows[2], @"Prize=You got (\d+) (coin|Headstart|Insta-Rage|Big Buck|Score Booster)");
+		int named = 1 + Array.IndexOf(new[] { "coin", "Headstart", "Insta-Rage", "Big Buck", "Score Booster" }, prize.Groups[2].Value);
+		Assert.True(named > 0, output);
+		for (int i = 0; i < 6; i++)
+			Assert.Equal(i == named ? int.Parse(prize.Groups[1].Value) : 0, values[i]);
 	}
 
 	// Job 16 rules: from the menu, one keycard opens one box; an open box stays open; with no keycard
@@ -156,7 +164,7 @@ public class MenuTests
 	public void RateWindowOpensTheStorePageOnce()
 	{
 		Host host = new Host();
-		string over = "; click SaveMe.OnSkipClick; click UIManager.OnForwardButtonPressed; show";
+		string over = "; click SaveMe.OnSkipClick; show";
 		string declined = host.Run("set SessionManager.current.TotalSessionLength 600; set SessionManager.current.BestScore 10; " + Death + over
 			+ "; click UIManager.OnForwardButtonPressed; wait 3; set SessionManager.current.BestScore 10; click UIManager.OnRetryClick; wait 1; key Right; wait 4" + over);
 		Assert.Single(Regex.Matches(declined, "Window RateWindow: Title=Enjoying the game\\? Rate it! \\| \\[RateButton\\]"));

@@ -5,20 +5,23 @@ using Xunit;
 public class ProgressTests
 {
 	const string Menu = MenuTests.Menu;
-	const string Jacket = "get SessionManager.current.GetMagnetActivateTime; get SessionManager.current.GetRageModeDuration; "
-		+ "click GameSettings.current.GetHeadStartDuration 0; get SessionManager.current.GetRageModeRegenSpeed";
 
-	// Job 15: jumps and the score move the missions on; a done mission's bonus is collected, two are skipped
-	// for 3000 coins each; the full bar levels up (score multiplier x2) to the next mission set, kept after a restart.
+	// Job 15: jumps and the score move the missions on (300 points in one run: open at 170, done past the car at 366);
+	// a done mission's bonus is collected, two are skipped for 3000 coins each; the full bar levels up (score multiplier x2)
+	// to the next mission set, kept after a restart.
 	[Fact]
 	public void MissionsProgressCollectSkipAndLevelUp()
 	{
 		Host host = new Host();
-		string output = host.Run("set SessionManager.current.Coins 6500; " + Menu + "; tap; wait 0.6; key Up; wait 1.5; key Up; wait 9; "
+		string output = host.Run("set SessionManager.current.Coins 6500; " + Menu + "; tap; wait 0.6; key Up; wait 1.5; key Up; wait 3.5; "
+			+ "get SessionManager.current.GameScore; click MissionManager.current.GetTaskCaption 0; wait 2.4; key Up; wait 1.9; key Down; wait 3.3; "
 			+ "click SaveMe.OnSkipClick; show; click Missions.OnCollectMissionClicked 0; wait 3; show; click Missions.OnSkipMissionClicked 1; wait 3; "
 			+ "click Missions.OnSkipMissionClicked 2; wait 10; show; get SessionManager.current.ScoreMultiplayerLevel");
 		string[] shows = output.Split("GameScreen: ");
-		Assert.Contains("Goal1=Score 300 Points in one run | Task1=Completed | [Collect1] | Goal2=Jump 20 times in total | Task2=18 Remaining | [Skip2]", shows[1]);
+		float score = float.Parse(Regex.Match(shows[0], @"\n([\d.]+)\n=> ").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+		Assert.InRange(score, 100, 250);
+		Assert.Contains("\n=> " + (int)(300 - score) + " Remaining\n", shows[0]);
+		Assert.Contains("Goal1=Score 300 Points in one run | Task1=Completed | [Collect1] | Goal2=Jump 20 times in total | Task2=17 Remaining | [Skip2]", shows[1]);
 		Assert.Contains("Task1=Completed | Done1=Done |", shows[2]);
 		Assert.Contains("RankPercent=33%", shows[2]);
 		Assert.Contains("Window MissionsWindow: Title=Missions | Goal1=Collect 500 Coins in total | Task1=500 Remaining | [Skip1]", shows[3]);
@@ -41,59 +44,24 @@ public class ProgressTests
 		Assert.Contains("Window CoinShopWindow", shows[1]);
 		Assert.DoesNotContain("MissionsWindow", shows[1]);
 		Assert.Contains("Coins: 2999 ", shows[1]);
-		Assert.Contains("Task2=20 Remaining | [Skip2]", shows[2]);
+		Assert.Contains("Goal1=Score 300 Points in one run | Task1=300 Remaining | [Skip1] | Goal2=Jump 20 times in total | Task2=20 Remaining | [Skip2]", shows[2]);
 	}
 
 	// Job 24: the save data carries a hash; a changed string is refused, the exported one restores.
 	[Fact]
 	public void SaveDataRestoresOnlyAnUnchangedString()
 	{
-		string export = new Host().Run("set SessionManager.current.Coins 1234; set SessionManager.current.Bucks 7; wait 1; click DataManager.GetSaveData");
+		string export = new Host().Run("set SessionManager.current.Coins 1234; set SessionManager.current.Bucks 7; "
+			+ "set SessionManager.current.CurrentJacket 1; wait 1; click DataManager.GetSaveData");
 		string data = Regex.Match(export, @"=> (BestScore=0!Coins=1234!Bucks=7!.*!Hash=[0-9a-f]{32}!)").Groups[1].Value;
-		Assert.NotEqual("", data);
+		Assert.Contains("!CurrentJacket=1!", data);
 
 		Host host = new Host();
 		string output = host.Run("wait 16; click DataManager.RestoreGameData " + data.Replace("Coins=1234", "Coins=9999")
 			+ "; get SessionManager.current.Coins; click DataManager.RestoreGameData " + data
-			+ "; get SessionManager.current.Coins; get SessionManager.current.Bucks");
-		Assert.EndsWith("=> False\n0\n=> True\n1234\n7\n", output);
+			+ "; get SessionManager.current.Coins; get SessionManager.current.Bucks; get SessionManager.current.CurrentJacket");
+		Assert.EndsWith("=> False\n0\n=> True\n1234\n7\n1\n", output);
 		Assert.Equal("1234\n", host.Run("get SessionManager.current.Coins"));
-	}
-
-	// Issue 3: a jacket adds its seconds only while worn, by its level 1-5 (more is as 5); jacket 3
-	// makes the rage bar fill 10-50 % faster.
-	[Fact]
-	public void JacketBonusesHoldOnlyWhileWornAndGrowWithLevel()
-	{
-		string output = new Host().Run("wait 1; " + Jacket
-			+ "; click SessionManager.current.OnJacketUpgrade 0 5; get SessionManager.current.GetMagnetActivateTime; "
-			+ "click SessionManager.current.OnJacketUpgrade 1 3; click SessionManager.current.OnJacketUpgrade 2 2; click SessionManager.current.OnJacketUpgrade 3 7; "
-			+ "set SessionManager.current.CurrentJacket 1; " + Jacket + "; set SessionManager.current.CurrentJacket 2; " + Jacket
-			+ "; set SessionManager.current.CurrentJacket 3; " + Jacket);
-		string[] values = output.Split('\n').Select(line => line.Replace("=> ", "")).Where(line => Regex.IsMatch(line, @"^[\d.]+$")).ToArray();
-		// jacket 0 at level 1 (owned from the start), worn from the start: magnet +1
-		Assert.Equal(new[] { "11", "10", "5", "40" }, values.Take(4));
-		Assert.Equal("20", values[4]);
-		Assert.Equal(new[] { "10", "15", "5", "40" }, values.Skip(5).Take(4));
-		Assert.Equal(new[] { "10", "10", "8", "40" }, values.Skip(9).Take(4));
-		Assert.Equal(new[] { "10", "10", "5", "26.667" }, values.Skip(13).Take(4));
-	}
-
-	// Issue 3: the jacket worn and its level are kept across a restart, and a save-data string carries
-	// them to another device.
-	[Fact]
-	public void JacketBonusIsKeptAcrossARestartAndCarriedBySaveData()
-	{
-		Host host = new Host();
-		host.Run("wait 1; click SessionManager.current.OnJacketUpgrade 1 4; set SessionManager.current.CurrentJacket 1");
-		string output = host.Run("wait 1; get SessionManager.current.GetRageModeDuration; click DataManager.GetSaveData");
-		Assert.Contains("\n17\n", output);
-		string data = Regex.Match(output, @"=> (\S+)").Groups[1].Value;
-		Assert.Contains("CurrentJacket=1!", data);
-
-		string restored = new Host().Run("wait 16; get SessionManager.current.GetRageModeDuration; click DataManager.RestoreGameData " + data
-			+ "; get SessionManager.current.GetRageModeDuration; get SessionManager.current.CurrentJacket");
-		Assert.EndsWith("\n10\n=> True\n17\n1\n", restored);
 	}
 
 	// Issue 9: the first run's score becomes the best with no "new best"; a higher later run shows

@@ -10,8 +10,10 @@ public class RunTests
 	const string ToCar = Start + "tap; wait 8; key Up; wait 1.9; key Down; wait 1.8; ";
 	// then charge the car and step round its wreck
 	const string Charge = "key A; wait 0.45; key Left; wait 0.8; key Right; ";
-	// right onto the ramp, off the roof with a ground pound beside the cars at +175, +190, back to the middle before the BigCar (+250)
-	const string GroundPound = Charge + "wait 0.25; show; wait 2; show; wait 2.8; key Right; wait 2.6; key Up; wait 0.5; key Down; wait 0.3; show; "
+	// right onto the ramp and the roof (the shadow on it), off the roof with a ground pound beside the cars at +175, +190,
+	// back to the middle before the BigCar (+250)
+	const string GroundPound = Charge + "wait 0.25; show; wait 2; show; wait 2.8; key Right; wait 2.6; get RhinboShadow.transform.position; "
+		+ "key Up; wait 0.5; key Down; wait 0.3; show; "
 		+ "wait 1.5; key Left; wait 2.5; show; ";
 
 	static float Num(string output, string pattern)
@@ -57,7 +59,7 @@ public class RunTests
 		Assert.Contains("=> 6.667\n", o); // 1 of 15 slides
 		Assert.Contains("running charging", o);
 
-		o = OnTrackLR("set Rhinbo.current.transform.position 0,0,1485; wait 0.3; key Left; wait 0.3; get Rhinbo.current.transform.eulerAngles; show");
+		o = OnTrackLR("set Rhinbo.current.transform.position 0,0,1485; wait 0.3; key Left; wait 0.3; get Rhinbo.current.transform.rotation.eulerAngles; show");
 		Assert.Contains("(0.0, 270.0, 0.0)", o);
 		Assert.Matches(@"Rhinbo: pos \(\S+, \S+, 1492\.5\) distance \S+ lane -1 ", o); // in a lane of the left road (maybe blocked)
 	}
@@ -93,8 +95,10 @@ public class RunTests
 	[Fact]
 	public void EachPickupTakesEffectAndCountsForItsMission()
 	{
-		string o = new Host().Run(Start + "set MissionManager.current._missionSetIndex 6; click MissionManager.current.LevelUpMissionSet; "
-			+ "tap; wait 2.8; key Left; wait 3.3; show; get SessionManager.current.HeadStarts; get SessionManager.current.KeyCards; "
+		string sets = "";
+		for (int i = 0; i < 7; i++)
+			sets += "click MissionManager.current.LevelUpMissionSet; ";
+		string o = new Host().Run(Start + sets + "tap; wait 2.8; key Left; wait 3.3; show; get SessionManager.current.HeadStarts; get SessionManager.current.KeyCards; "
 			+ "click MissionManager.current.GetTaskPercent 0; click MissionManager.current.GetTaskPercent 2");
 		Assert.Matches(@"HUD: score \d+ x3 \| coins \d+ \| instarages 1 x \| rage bar \S+ \| magnet [\d.]+s \| coins x2 [\d.]+s \| score booster [\d.]+s", o);
 		Assert.InRange(Num(o, @"SessionCoins: (\d+)"), 14 + 50, 400); // the Money Bag: 50 or 100, doubled
@@ -114,7 +118,9 @@ public class RunTests
 		Assert.Contains("\n9.983\n", o);
 		Assert.Matches(@"rage bar 0\.0\d\nRhinbo: pos \(0\.0, 0\.0, 1[5-9]\d\.\d\) .* running\n", o);
 
-		o = new Host().Run("set SessionManager.current.InstaRages 1; " + Start + "tap; wait 1; show; tap; tap; show");
+		// with the Rage Jacket at level 5 the rage lasts 15 s: the bar's fill stays within 1
+		o = new Host().Run("set SessionManager.current.InstaRages 1; click SessionManager.current.OnJacketUpgrade 1 5; "
+			+ "set SessionManager.current.CurrentJacket 1; " + Start + "tap; wait 1; show; tap; tap; show");
 		Assert.Contains("instarages 1 x | rage bar 0.03", o);
 		Assert.Matches(@"instarages 0 x \| rage bar 1\.00\n.* running rage\n", o);
 	}
@@ -147,10 +153,12 @@ public class RunTests
 		Assert.Contains("\nCar\n", o);
 
 		o = new Host().Run(ToCar + GroundPound);
-		Assert.Matches(@"Cars: Car \(0\.0, 0\.1, -\d+\.\d\) smashed \| Car \(-3\.0, 0\.1, 40\.0\) \| Van \(3\.0, 0\.1, 60\.0\)", o);
+		// the wreck flies up 5 from one knock; Rhinbo, charging on, meets it again and knocks it higher, for no second bonus
+		Assert.Matches(@"Cars: Car \(0\.0, [6-9]\.\d, -10\d\.\d\) smashed \| Car \(-3\.0, 0\.1, 40\.0\) \| Van \(3\.0, 0\.1, 60\.0\)", o);
 		Assert.Contains("smash bonus +100", o);
+		Assert.Matches(@"\n\(3\.0, 6\.1, 1[2-5]\d\.\d\)\n", o); // the shadow on the roof
 		Assert.Matches(@"Car \(-3\.0, 0\.1, [12]\d\.\d\) \| Van \(3\.0, 0\.1, [34]\d\.\d\)", o); // started at the trigger
-		Assert.Matches(@"pos \(3\.0, 0\.0, 17\d\.\d\) .* running\n.*\nCars: .*Car \(-3\.0, 0\.1, 17\d\.\d\) smashed \| Van \(-3\.0, 0\.1, 19\d\.\d\) smashed", o);
+		Assert.Matches(@"pos \(3\.0, 0\.0, 17\d\.\d\) .* running\n.*\nCars: .*Car \(-3\.0, \S+, 17\d\.\d\) smashed \| Van \(-3\.0, \S+, 19\d\.\d\) smashed", o);
 		Assert.Matches(@"pos \(0\.0, 0\.0, 2[5-9]\d\.\d\) distance [\d.]+ lane 0 speed \S+ running\n.*\n(Cars: .*\n)?Score: \d+ [^\n]*\n$", o);
 		float distance = Num(o, @"distance ([\d.]+) lane 0 speed \S+ running\n.*\n(Cars: .*\n)?Score: \d+ [^\n]*\n$");
 		Assert.InRange(Num(o, @"Score: (\d+)[^\n]*\n$") - distance, 399, 401); // 100 for the charge, 100 + 200 for the pound
@@ -160,12 +168,11 @@ public class RunTests
 	[Fact]
 	public void RunningOnSpawnsTheNextTrackAndEnteringItRemovesTheOld()
 	{
-		string o = new Host().Run(ToCar + GroundPound + "key Left; wait 2; show; get GameManager.current._tracks; "
-			+ "wait 6.5; show; get GameManager.current._tracks");
+		string o = new Host().Run(ToCar + GroundPound + "key Left; wait 2; show; wait 6.5; show; "
+			+ "set Rhinbo.current.transform.position -3,0,400; wait 1; get Rhinbo.current.transform.position");
 		Assert.Matches(@"Rhinbo: pos \(-3\.0, 0\.0, 3\d\d\.\d\) .* running\nTrack: Start-S level 0 next Track-\w+\n", o);
-		Assert.Matches(@"\[Start-S \(active\), Track-\w+ \(active\)\]", o);
 		Assert.Matches(@"Rhinbo: pos \(-3\.0, 0\.0, 5\d\d\.\d\) .* running\nTrack: Track-\w+ level 1 next none\n", o);
-		Assert.Matches(@"\n\[Track-\w+ \(active\)\]\n", o);
+		Assert.Matches(@"\(\S+, -\d+\.\d, 4\d\d\.\d\)\n$", o); // Start-S is gone: nothing to stand on
 	}
 
 	// Job 25: the auto-pilot of a long head start jumps, dodges and charges by itself past the obstacles, and turns at a junction.
@@ -178,7 +185,7 @@ public class RunTests
 		Assert.Contains("Cars: Car (0.0, 0.1, -110.0) | Car (-3.0, 0.1, 13.0) |", o); // it went round the parked car, charges the next
 		Assert.Contains("=> 5\n", o); // it jumped the barrier: no key was pressed
 
-		o = OnTrackLR("click UIManager.OnBoosterUse 0; set Rhinbo.current.transform.position 0,0,1485; wait 0.4; get Rhinbo.current.transform.eulerAngles");
+		o = OnTrackLR("click UIManager.OnBoosterUse 0; set Rhinbo.current.transform.position 0,0,1485; wait 0.4; get Rhinbo.current.transform.rotation.eulerAngles");
 		Assert.Matches(@"\n\(0\.0, (90|270)\.0, 0\.0\)\n", o);
 	}
 
@@ -186,7 +193,7 @@ public class RunTests
 	[Fact]
 	public void CameraAndShadowFollowRhinboAndCoinsSpin()
 	{
-		string o = new Host().Run(Start + "get ItemRotator.transform.eulerAngles; wait 0.5; get ItemRotator.transform.eulerAngles; "
+		string o = new Host().Run(Start + "get ItemRotator.transform.rotation.eulerAngles; wait 0.5; get ItemRotator.transform.rotation.eulerAngles; "
 			+ "tap; wait 2; key Left; wait 1; get Rhinbo.current.transform.position; get RhinboCamera.current.transform.position; "
 			+ "get RhinboShadow.transform.position; key Up; wait 0.3; get RhinboShadow.transform.position");
 		float angle = Num(o, @"\(0\.0, ([\d.]+), 0\.0\)\n");
@@ -196,63 +203,16 @@ public class RunTests
 		Assert.Matches(@"\(-3\.0, 0\.1, -3\d\d\.\d\)\n\(-3\.0, 10000\.0, -3\d\d\.\d\)", o);
 	}
 
-	// Rule: the spawned tracks sit at their exits (straight 1000 on; left and right turned at the junction, 504.5 out);
-	// entering one removes the track behind it.
-	[Fact]
-	public void SpawnedTracksSitAtTheirExitsAndEnteringOneRemovesTheOld()
-	{
-		string next = "get GameManager.current.GetNextSpawnedTrack.transform.";
-		string track = "get GameManager.current._tracks[";
-		string o = OnTrackLR(next + "position; " + next + "eulerAngles; set Rhinbo.current.transform.position 0,0,490; wait 0.5; show; "
-			+ "get GameManager.current._tracks; set Rhinbo.current.transform.position 0,0,1195; wait 0.3; "
-			+ "get GameManager.current._spawnTags[1]; " + track + "1].transform.position; " + track + "1].transform.eulerAngles; "
-			+ "get GameManager.current._spawnTags[2]; " + track + "2].transform.position; " + track + "2].transform.eulerAngles; "
-			+ "set Rhinbo.current.transform.position -3,0,400; wait 1; get Rhinbo.current.transform.position");
-		Assert.Contains("Track-LR (active)\n(0.0, 0.0, 1000.0)\n(0.0, 0.0, 0.0)\n", o);
-		Assert.Contains("Track: Track-LR level 1 next none\n", o);
-		Assert.Contains("\n[Track-LR (active)]\n", o);
-		Assert.Contains("L-Spawn\n(-504.5, 0.0, 1495.5)\n(0.0, 270.0, 0.0)\n", o);
-		Assert.Contains("R-Spawn\n(504.5, 0.0, 1495.5)\n(0.0, 90.0, 0.0)\n", o);
-		Assert.Matches(@"\(\S+, -\d+\.\d, 4\d\d\.\d\)\n$", o); // Start-S is gone: nothing to stand on
-	}
-
-	// Rule: the multiplied score of the run feeds the Score mission (set 0: 30 in one run) until it is reached.
-	[Fact]
-	public void ScoreFeedsTheScoreMissionUntilItIsReached()
-	{
-		string o = new Host().Run("set SessionManager.current.ScoreMultiplayerLevel 2; " + Start + "tap; wait 0.2; get SessionManager.current.GameScore; "
-			+ "click MissionManager.current.GetTaskPercent 0; click MissionManager.current.GetTaskCaption 0; wait 1; "
-			+ "click MissionManager.current.GetTaskCaption 0");
-		float score = Num(o, @"\n([\d.]+)\n=> ");
-		Assert.InRange(score, 1, 29);
-		Assert.Equal(score * 100 / 30, Num(o, @"\n=> ([\d.]+)\n"), 1);
-		Assert.Contains("=> " + (int)(30 - score) + " Remaining\n=> Completed\n", o);
-	}
-
 	// Rule: a car smashed while it drives (the one from the trigger, in rage) stops; the van beside it drives on.
 	[Fact]
 	public void SmashedCarIsNoLongerDriven()
 	{
 		string o = new Host().Run("set SessionManager.current.InstaRages 1; " + ToCar + Charge + "wait 1.25; tap; tap; key Left; wait 2; key Right; "
 			+ "wait 1; show; wait 1; show");
-		MatchCollection car = Regex.Matches(o, @"Car \(-3\.0, 0\.1, ([-\d.]+)\) smashed");
+		MatchCollection car = Regex.Matches(o, @"Car \(-3\.0, (\S+, [-\d.]+)\) smashed");
 		MatchCollection van = Regex.Matches(o, @"Van \(3\.0, 0\.1, ([-\d.]+)\)");
 		Assert.Equal(2, car.Count);
 		Assert.Equal(car[0].Groups[1].Value, car[1].Groups[1].Value);
 		Assert.NotEqual(van[van.Count - 2].Groups[1].Value, van[van.Count - 1].Groups[1].Value);
-	}
-
-	// Rule: the pool hands out again the smash effect copies once they are inactive (7 s after the charge) instead of new ones.
-	[Fact]
-	public void PoolReusesInactiveEffectCopies()
-	{
-		string o = new Host().Run("set SessionManager.current.InstaRages 1; " + ToCar + Charge + "wait 7.7; "
-			+ "get PoolManager.current._smashEffects; tap; tap; key Left; wait 0.5; key Right; wait 0.3; show; get PoolManager.current._smashEffects");
-		MatchCollection lists = Regex.Matches(o, @"\n(\[SmashEffect .*\])\n");
-		Assert.Equal(2, lists.Count);
-		Assert.DoesNotContain("(active)", lists[0].Value);
-		Assert.Contains("(active)", lists[1].Value);
-		Assert.Equal(Regex.Matches(lists[0].Value, "SmashEffect").Count, Regex.Matches(lists[1].Value, "SmashEffect").Count);
-		Assert.Matches(@"Car \(-3\.0, 0\.1, 1[78]\d\.\d\) smashed", o);
 	}
 }

@@ -15,20 +15,22 @@ public class ServiceTests
 		return output.Split("GameScreen: ").Skip(1).ToArray();
 	}
 
-	// Job 17: buy, upgrade and equip the head start jacket; its level adds to the head start.
+	// Job 17: buy and upgrade the head start jacket: no bonus until it is equipped; then its level 2 adds 3 s to the head start.
 	[Fact]
 	public void AJacketIsBoughtUpgradedAndEquippedAndLengthensTheHeadStart()
 	{
-		string[] s = Screens(new Host().Run(Start + "; set SessionManager.current.Coins 20000; set SessionManager.current.HeadStarts 1; "
+		string boost = "click UIManager.OnBackButtonPressed; tap; wait 0.5; click UIManager.OnBoosterUse 0; show";
+		string[] s = Screens(new Host().Run(Start + "; set SessionManager.current.Coins 20000; set SessionManager.current.HeadStarts 2; "
 			+ "click UIManager.ShowMeWindow; wait 0.1; click MEWindow.OnJacketClick 2; show; click MEWindow.OnBuyClick; "
-			+ "click MEWindow.OnUpgradeClick; click MEWindow.EquipJacket; show; click UIManager.OnBackButtonPressed; "
-			+ "tap; wait 0.5; click UIManager.OnBoosterUse 0; show"));
+			+ "click MEWindow.OnUpgradeClick; " + boost + "; click UIManager.OnPauseClick; click UIManager.LoadMainMenu; wait 1; "
+			+ "click UIManager.ShowMeWindow; wait 0.1; click MEWindow.OnJacketClick 2; click MEWindow.EquipJacket; show; " + boost));
 		Assert.Contains("JacketName=Head Start Jacket", s[0]);
 		Assert.Contains("[BuyButton] | BuyCost=4000", s[0]);
-		Assert.Contains("Bar2:on | Bar3:off", s[1]);
-		Assert.Contains("UpgradeCost=16000 | Selected=Equipped", s[1]);
-		Assert.Contains("Coins: 8000", s[1]);
-		Assert.Contains("head start 8.0s", s[2]);
+		Assert.Contains("head start 5.0s", s[1]);
+		Assert.Contains("Bar2:on | Bar3:off", s[2]);
+		Assert.Contains("UpgradeCost=16000 | Selected=Equipped", s[2]);
+		Assert.Contains("Coins: 8000", s[2]);
+		Assert.Contains("head start 8.0s", s[3]);
 	}
 
 	// Rule (job 17): the magnet jacket's upgrades cost FREE, 4000, 8000, 16000 up to Max level; too few coins open the
@@ -59,31 +61,19 @@ public class ServiceTests
 	{
 		string[] s = Screens(new Host().Run(Start + "; click UIManager.OpenShop; show; click UIManager.OpenCoinsShop; show; "
 			+ "click UIManager.OnBackButtonPressed; show; click UIManager.OpenBucksShop; show; key Escape; show; key Escape; show; "
-			+ "click UIManager.OnKeycardButtonClick; click UIManager.OpenBucksShop; show; key Escape; show; key Escape; show"));
+			+ "click UIManager.OnKeycardButtonClick; click UIManager.OpenBucksShop; show; key Escape; show; key Escape; show; key Escape; show"));
 		Assert.Contains("Window ShopWindow: Title=Boosters | [CoinShopButton] | [BucksShopButton]\nButtons: BackButton", s[0]);
 		Assert.Contains("Window CoinShopWindow: Title=Coins\nButtons: BackButton", s[1]);
 		Assert.Contains("Window ShopWindow", s[2]);
 		Assert.Contains("Window BucksShopWindow: Title=Big Bucks\nButtons: BackButton", s[3]);
 		Assert.Contains("Window ShopWindow", s[4]);
 		Assert.StartsWith("Menu\nButtons: TapToPlayText RhinboLogo SettingsButton", s[5]);
+		Assert.DoesNotContain("NewGameIcon", s[5]); // no cross promotion in the default configuration
 		Assert.Contains("Window BucksShopWindow", s[6]);
 		Assert.Contains("Keycards=x 0 | TapToUnlock=Tap a box to unlock it", s[7]);
 		Assert.Contains("Buttons: ForwardButton", s[7]);
 		Assert.StartsWith("Menu\nButtons: TapToPlayText", s[8]);
-	}
-
-	// Rule (job 18): a shop opened from the save-me window or from game over goes back to that window.
-	[Fact]
-	public void ShopsOpenedFromSaveMeAndGameOverGoBackThere()
-	{
-		string[] s = Screens(new Host().Run(Start + "; tap; wait 9; click SaveMe.OnPayClick; show; click UIManager.OnBackButtonPressed; show; "
-			+ "click SaveMe.OnSkipClick; wait 1; click UIManager.OnForwardButtonPressed; wait 2; click UIManager.OpenShop; show; "
-			+ "click UIManager.OnBackButtonPressed; show"));
-		Assert.StartsWith("SaveMe\nWindow BucksShopWindow", s[0]);
-		Assert.Contains("Window SaveMeWindow: Title=Save me? | [PayButton] | [SkipButton] | Price=1", s[1]);
-		Assert.StartsWith("GameOverShop\nWindow ShopWindow", s[2]);
-		Assert.StartsWith("GameOver\nWindow GameOverWindow", s[3]);
-		Assert.Contains("Buttons: ShopButton RetryButton HomeButton", s[3]);
+		Assert.EndsWith("\nQuit\n", s[8]); // Escape on the menu quits the game
 	}
 
 	// Job 19: sound and music off, their icons and volumes, kept across a restart; music on again.
