@@ -118,10 +118,7 @@ public class GameManager : MonoBehaviour
 		{
 			if ( _tracks[i] != track && _spawnedFrom[i] != track )
 			{
-				if ( _tracks[i] != null )
-				{
-					Destroy(_tracks[i]);
-				}
+				Destroy(_tracks[i]);
 				_tracks.RemoveAt(i);
 				_spawnedFrom.RemoveAt(i);
 				_spawnTags.RemoveAt(i);
@@ -139,11 +136,6 @@ public class GameManager : MonoBehaviour
 	// a random track at the exit that spawnTag names (S-Spawn, L-Spawn, R-Spawn), once per exit
 	public void SpawnTrack (GameObject track, string spawnTag)
 	{
-		if ( track == null || Tracks.Length == 0 )
-		{
-			return;
-		}
-
 		for ( int i=0;i<_tracks.Count;i++)
 		{
 			if ( _spawnedFrom[i] == track && _spawnTags[i] == spawnTag )

@@ -45,12 +45,6 @@ public class SoundManager : MonoBehaviour
 
 	private void Awake ()
 	{
-		if ( current != null && current != this )
-		{
-			Destroy(gameObject);
-			return;
-		}
-
 		current = this;
 		DontDestroyOnLoad(gameObject);
 
@@ -74,7 +68,7 @@ public class SoundManager : MonoBehaviour
 	// ================================================
 	public void SetSoundVolume (int volume)
 	{
-		SoundVolume = Mathf.Clamp(volume,0,100);
+		SoundVolume = volume;
 		PlayerPrefs.SetInt("SoundVolume",SoundVolume);
 		PlayerPrefs.Save();
 		_scoreSource.volume = SoundVolume / 100f;
@@ -82,7 +76,7 @@ public class SoundManager : MonoBehaviour
 
 	public void SetMusicVolume (int volume)
 	{
-		MusicVolume = Mathf.Clamp(volume,0,100);
+		MusicVolume = volume;
 		PlayerPrefs.SetInt("MusicVolume",MusicVolume);
 		PlayerPrefs.Save();
 		_musicSource.volume = MusicVolume / 100f;

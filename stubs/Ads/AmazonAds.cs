@@ -12,7 +12,6 @@ namespace Elreno.Adrotator
 		// set by the rotator from this network's interstitial events
 		public bool InterstitialLoaded
 		{
-			get { return interstitialReady; }
 			set { interstitialReady = value; }
 		}
 

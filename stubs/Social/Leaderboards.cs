@@ -27,10 +27,7 @@ public class Leaderboards : MonoBehaviour
 
 	public void Connect (ConnectionHandler handler)
 	{
-		if ( handler != null )
-		{
-			handler(true);
-		}
+		handler(true);
 	}
 
 	public void SubmitLeaderBoardScore (int score)
@@ -45,6 +42,7 @@ public class Leaderboards : MonoBehaviour
 	public void OnAchievementCompleted (int achievement, int percent)
 	{
 		string _entry = achievement + " (" + percent + "%)";
+		// MissionManager reports every earlier achievement again at each level-up: keep each once
 		if ( !_achievements.Contains(_entry) )
 		{
 			_achievements.Add(_entry);

@@ -46,10 +46,7 @@ public class SocialManager : MonoBehaviour
 		MyLocale = "en_US";
 		Debug.Log("SocialManager: signed in as " + FullName + " (local profile)");
 
-		if ( callback != null )
-		{
-			callback(true);
-		}
+		callback(true);
 	}
 
 	public bool IsLoggedIn ()
