@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,7 +12,7 @@ using UnityEngine.UI;
 //   wait SECONDS | key NAME | tap [X Y] | swipe up|down|left|right
 //   click Type.Method [ARG ...] | get PATH | set PATH VALUE | show | quit
 // A PATH starts with a type of the game or the engine and goes on through fields, properties and
-// methods without parameters (`name[i]` indexes an array), e.g. SessionManager.current.Coins.
+// methods without parameters, e.g. SessionManager.current.Coins.
 public static class Program
 {
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
@@ -75,7 +74,10 @@ public static class Program
                     Frames(3);
                     break;
                 case "click":
-                    Click(Word(w, 1), w.Skip(2).ToArray(), Rest(line, 2));
+                    string[] args = new string[w.Length > 2 ? w.Length - 2 : 0];
+                    for (int i = 0; i < args.Length; i++)
+                        args[i] = w[i + 2];
+                    Click(Word(w, 1), args, Rest(line, 2));
                     break;
                 case "get":
                     Console.WriteLine(Format(Get(Word(w, 1))));
@@ -141,7 +143,7 @@ public static class Program
         string rest = line.Trim();
         for (int i = 0; i < skip; i++)
         {
-            int space = rest.IndexOfAny(new[] { ' ', '\t' });
+            int space = rest.IndexOfAny(new char[] { ' ', '\t' });
             rest = space < 0 ? "" : rest.Substring(space).TrimStart();
         }
         return rest;
@@ -176,7 +178,8 @@ public static class Program
         return new Touch { fingerId = 0, phase = phase, position = position, deltaPosition = delta };
     }
 
-    // ---- paths: click, get and set share Owner ----
+    // ================================================
+    // paths: click, get and set share Owner
 
     // Resolves all of PATH but its last member: returns the object that holds it (null for a
     // static start) with its type, and the member's name in `last`.
@@ -203,7 +206,7 @@ public static class Program
 
     static Type FindType(string name)
     {
-        foreach (Assembly a in new[] { typeof(UIManager).Assembly, typeof(GameObject).Assembly })
+        foreach (Assembly a in new Assembly[] { typeof(UIManager).Assembly, typeof(GameObject).Assembly })
             foreach (Type t in a.GetTypes())
                 if (t.FullName == name || t.Name == name)
                     return t;
@@ -214,13 +217,6 @@ public static class Program
     // a type uses Instance(type).
     static object Member(object obj, Type type, string name)
     {
-        int index = -1;
-        int bracket = name.IndexOf('[');
-        if (bracket > 0)
-        {
-            index = int.Parse(name.Substring(bracket + 1).TrimEnd(']'), Inv);
-            name = name.Substring(0, bracket);
-        }
         FieldInfo f = type.GetField(name, All);
         PropertyInfo p = f == null ? type.GetProperty(name, All) : null;
         MethodInfo m = f == null && p == null ? type.GetMethod(name, All, null, Type.EmptyTypes, null) : null;
@@ -229,33 +225,50 @@ public static class Program
         bool isStatic = f != null ? f.IsStatic : (p != null ? p.GetGetMethod(true) : m).IsStatic;
         if (!isStatic && obj == null)
             obj = Instance(type);
-        object value = f != null ? f.GetValue(obj) : p != null ? p.GetValue(obj) : m.Invoke(obj, null);
-        return index < 0 ? value : ((IList)value)[index];
+        return f != null ? f.GetValue(obj) : p != null ? p.GetValue(obj) : m.Invoke(obj, null);
     }
 
     // The object an instance member of a type runs on: its static `current`, else the first
     // active component of that type in the scene.
     static object Instance(Type type)
     {
-        object current = type.GetField("current", All)?.GetValue(null) ?? type.GetProperty("current", All)?.GetValue(null);
+        object current = null;
+        FieldInfo field = type.GetField("current", All);
+        if (field != null)
+            current = field.GetValue(null);
+        if (current == null)
+        {
+            PropertyInfo property = type.GetProperty("current", All);
+            if (property != null)
+                current = property.GetValue(null);
+        }
         if (current != null)
             return current;
         if (typeof(Component).IsAssignableFrom(type))
             foreach (GameObject go in Player.Objects)
-                if (go.activeInHierarchy && go.GetComponent(type) is Component c && c != null)
+            {
+                if (!go.activeInHierarchy)
+                    continue;
+                Component c = go.GetComponent(type);
+                if (c != null)
                     return c;
+            }
         throw new ArgumentException("no active " + type.Name + " in the scene");
     }
 
     static object Get(string path)
     {
-        object obj = Owner(path, out Type type, out string last);
+        Type type;
+        string last;
+        object obj = Owner(path, out type, out last);
         return Member(obj, type, last);
     }
 
     static void Set(string path, string text)
     {
-        object obj = Owner(path, out Type type, out string name);
+        Type type;
+        string name;
+        object obj = Owner(path, out type, out name);
         FieldInfo f = type.GetField(name, All);
         PropertyInfo p = f == null ? type.GetProperty(name, All) : null;
         if (f == null && (p == null || !p.CanWrite))
@@ -271,10 +284,14 @@ public static class Program
 
     static void Click(string path, string[] args, string rest)
     {
-        object obj = Owner(path, out Type type, out string name);
-        MethodInfo[] methods = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
-            .Where(m => m.Name == name).ToArray();
-        if (methods.Length == 0)
+        Type type;
+        string name;
+        object obj = Owner(path, out type, out name);
+        List<MethodInfo> methods = new List<MethodInfo>();
+        foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance))
+            if (m.Name == name)
+                methods.Add(m);
+        if (methods.Count == 0)
             throw new ArgumentException(type.Name + " has no public method " + name);
         foreach (MethodInfo m in methods)
         {
@@ -283,13 +300,17 @@ public static class Program
             if (ps.Length == 1 && ps[0].ParameterType == typeof(string) && args.Length > 0)
                 values = new object[] { rest };
             else if (ps.Length == args.Length)
-                values = ps.Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
+            {
+                values = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++)
+                    values[i] = Parse(args[i], ps[i].ParameterType);
+            }
             else
                 continue;
             if (!m.IsStatic && obj == null)
             {
                 obj = Instance(type);
-                if (obj is Behaviour b && !b.isActiveAndEnabled)
+                if (obj is Behaviour && !((Behaviour)obj).isActiveAndEnabled)
                     throw new ArgumentException(type.Name + " is not on screen");
             }
             object result = m.Invoke(obj, values);
@@ -310,7 +331,10 @@ public static class Program
             return Enum.Parse(t, s, true);
         if (t == typeof(Vector3) || t == typeof(Vector2))
         {
-            float[] v = s.Split(',').Select(x => float.Parse(x, Inv)).ToArray();
+            string[] parts = s.Split(',');
+            float[] v = new float[parts.Length];
+            for (int i = 0; i < parts.Length; i++)
+                v[i] = float.Parse(parts[i], Inv);
             return t == typeof(Vector3) ? (object)new Vector3(v[0], v[1], v[2]) : new Vector2(v[0], v[1]);
         }
         return Convert.ChangeType(s, t, Inv);
@@ -318,19 +342,47 @@ public static class Program
 
     static string Format(object v)
     {
-        switch (v)
+        if (v == null)
+            return "null";
+        if (v is string)
+            return (string)v;
+        if (v is float)
+            return ((float)v).ToString("0.###", Inv);
+        if (v is double)
+            return ((double)v).ToString("0.###", Inv);
+        if (v is Vector3)
         {
-            case null: return "null";
-            case string s: return s;
-            case float f: return f.ToString("0.###", Inv);
-            case double d: return d.ToString("0.###", Inv);
-            case Vector3 p: return "(" + Round(p.x) + ", " + Round(p.y) + ", " + Round(p.z) + ")";
-            case Vector2 p: return "(" + Round(p.x) + ", " + Round(p.y) + ")";
-            case GameObject g: return g.name + (g.activeInHierarchy ? " (active)" : " (inactive)");
-            case Text t: return t.name + " \"" + t.text + "\"";
-            case Component c: return c.GetType().Name + " on " + c.name;
-            case UnityEngine.Object o: return o.name;
-            case IEnumerable e: return "[" + string.Join(", ", e.Cast<object>().Select(Format)) + "]";
+            Vector3 p = (Vector3)v;
+            return "(" + Round(p.x) + ", " + Round(p.y) + ", " + Round(p.z) + ")";
+        }
+        if (v is Vector2)
+        {
+            Vector2 p = (Vector2)v;
+            return "(" + Round(p.x) + ", " + Round(p.y) + ")";
+        }
+        if (v is GameObject)
+        {
+            GameObject g = (GameObject)v;
+            return g.name + (g.activeInHierarchy ? " (active)" : " (inactive)");
+        }
+        if (v is Text)
+        {
+            Text t = (Text)v;
+            return t.name + " \"" + t.text + "\"";
+        }
+        if (v is Component)
+        {
+            Component c = (Component)v;
+            return c.GetType().Name + " on " + c.name;
+        }
+        if (v is UnityEngine.Object)
+            return ((UnityEngine.Object)v).name;
+        if (v is IEnumerable)
+        {
+            List<string> items = new List<string>();
+            foreach (object item in (IEnumerable)v)
+                items.Add(Format(item));
+            return "[" + string.Join(", ", items) + "]";
         }
         return Convert.ToString(v, Inv);
     }
@@ -341,7 +393,8 @@ public static class Program
         return ((float)Math.Round(v, 1) + 0f).ToString("0.0", Inv);
     }
 
-    // ---- show ----
+    // ================================================
+    // show
 
     static readonly string[] Windows = { "MissionsWindow", "SettingsWindow", "SaveMeWindow", "GameOverWindow",
         "PauseWindow", "RateWindow", "MeUIWindow", "ShopWindow", "CoinShopWindow", "BucksShopWindow",
@@ -366,14 +419,17 @@ public static class Program
             if (window.activeInHierarchy)
                 Console.WriteLine("Window " + name + ": " + Contents(window, false));
         }
-        Console.WriteLine("Buttons: " + string.Join(" ", Buttons.Where(b =>
-            ((GameObject)typeof(UIManager).GetField(b).GetValue(ui)).activeInHierarchy)));
+        List<string> buttons = new List<string>();
+        foreach (string name in Buttons)
+            if (((GameObject)typeof(UIManager).GetField(name).GetValue(ui)).activeInHierarchy)
+                buttons.Add(name);
+        Console.WriteLine("Buttons: " + string.Join(" ", buttons));
         string hud = Hud(ui);
         if (hud != "")
             Console.WriteLine("HUD: " + hud);
 
         Rhinbo r = Rhinbo.current;
-        var state = new List<string>();
+        List<string> state = new List<string>();
         if (r.IsDead()) state.Add("dead");
         else state.Add(r.IsRunning() ? "running" : "standing");
         if (r.IsJumping()) state.Add("jumping");
@@ -387,11 +443,15 @@ public static class Program
         GameObject next = GameManager.current.GetNextSpawnedTrack();
         Console.WriteLine("Track: " + (track == null ? "none" : track.name) + " level " + GameManager.current.GetCurrentLevel()
             + " next " + (next == null ? "none" : next.name));
-        var cars = new List<string>();
+        List<string> cars = new List<string>();
         foreach (GameObject go in Player.Objects)
-            if (go.activeInHierarchy && go.GetComponent(typeof(CarMove)) is CarMove car && car != null
-                && Vector3.Distance(go.transform.position, r.transform.position) < 150)
+        {
+            if (!go.activeInHierarchy)
+                continue;
+            CarMove car = go.GetComponent(typeof(CarMove)) as CarMove;
+            if (car != null && Vector3.Distance(go.transform.position, r.transform.position) < 150)
                 cars.Add(go.name + " " + Format(go.transform.position) + (car.Destroyed ? " smashed" : ""));
+        }
         if (cars.Count > 0)
             Console.WriteLine("Cars: " + string.Join(" | ", cars));
         SessionManager s = SessionManager.current;
@@ -402,7 +462,7 @@ public static class Program
     // The in-game UI that is up: counters, rage bar, booster timers, distance target, tutorial.
     static string Hud(UIManager ui)
     {
-        var parts = new List<string>();
+        List<string> parts = new List<string>();
         if (ui.GameScoreUI.activeInHierarchy) parts.Add("score " + ui.GameScoreCounterText.text + " " + ui.ScoreMultiplayerLevelText.text);
         if (ui.GameCoinsUI.activeInHierarchy) parts.Add("coins " + ui.GameCoinsCounterText.text);
         if (ui.InstaRageUI.activeInHierarchy) parts.Add("instarages " + ui.InstarageCounterText.text);
@@ -430,7 +490,7 @@ public static class Program
     // for an image with a sprite; with `names`, every other active object's name too.
     static string Contents(GameObject root, bool names)
     {
-        var parts = new List<string>();
+        List<string> parts = new List<string>();
         if (root == null)
             return "";
         foreach (GameObject go in Player.Objects)
@@ -445,8 +505,16 @@ public static class Program
             else if (go.GetComponent<Button>() != null)
                 parts.Add("[" + go.name + sprite + "]");
             else if (sprite != "" || names)
-                parts.Add(go.name + sprite + (names && go.transform is RectTransform rect && rect.anchoredPosition != Vector2.zero
-                    ? " at " + Format(rect.anchoredPosition) : ""));
+            {
+                string at = "";
+                if (names && go.transform is RectTransform)
+                {
+                    RectTransform rect = (RectTransform)go.transform;
+                    if (rect.anchoredPosition != Vector2.zero)
+                        at = " at " + Format(rect.anchoredPosition);
+                }
+                parts.Add(go.name + sprite + at);
+            }
         }
         return string.Join(" | ", parts);
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using Elreno.Adrotator;
 using UnityEngine;
@@ -17,7 +16,8 @@ public static class Scenes
     static readonly List<Component> built = new List<Component>();
     static readonly float[] Lanes = { -3, 0, 3 };
 
-    // ---------------------------------------------------------------- Loading
+    // ================================================
+    // Loading
 
     public static void BuildLoading()
     {
@@ -44,32 +44,38 @@ public static class Scenes
         loading.Intro = Ui("Intro", screen, false);
         loading.IntroBackground = Add<Image>(Ui("IntroBackground", loading.Intro));
         loading.IntroImages = new RectTransform[3];
+        Vector2[] starts = { new Vector2(1300, 0), new Vector2(-1300, 0), new Vector2(0, -1300) };
         for (int i = 0; i < 3; i++)
         {
             loading.IntroImages[i] = Add<Image>(Ui("IntroImage" + (i + 1), loading.Intro)).GetComponent<RectTransform>();
-            loading.IntroImages[i].anchoredPosition = new[] { new Vector2(1300, 0), new Vector2(-1300, 0), new Vector2(0, -1300) }[i];
+            loading.IntroImages[i].anchoredPosition = starts[i];
         }
         loading.TapToSkip = Label("TapToSkip", screen, "Tap To Skip", false).gameObject;
         loading.LoadingObj = Ui("LoadingObj", screen, false);
         loading.LoadingBar = Ui("LoadingBar", loading.LoadingObj).GetComponent<RectTransform>();
         loading.TipsWindow = Ui("TipsWindow", screen, false);
-        loading.Tips = new[] { "Swipe up to jump over low barriers", "Swipe down to slide under high barriers",
-            "Double tap when the rage bar is full" }
-            .Select((tip, i) => Label("Tip" + (i + 1), loading.TipsWindow, tip, false).gameObject).ToArray();
+        string[] tips = { "Swipe up to jump over low barriers", "Swipe down to slide under high barriers",
+            "Double tap when the rage bar is full" };
+        loading.Tips = new GameObject[tips.Length];
+        for (int i = 0; i < tips.Length; i++)
+            loading.Tips[i] = Label("Tip" + (i + 1), loading.TipsWindow, tips[i], false).gameObject;
         GameObject sound = Obj("SoundManager");
         Add<SoundManager>(sound);
         loading.SoundManagerPrefab = Player.MakePrefab(sound);
         FillBlanks();
     }
 
-    // ---------------------------------------------------------------- Game
+    // ================================================
+    // Game
 
     public static void BuildGame()
     {
         Current = "Game";
-        var ui = Add<UIManager>(Obj("UIManager"));
+        UIManager ui = Add<UIManager>(Obj("UIManager"));
         ui.DebugMode = false;
-        Material[] jackets = Enumerable.Range(0, 4).Select(i => Blank<Material>("Jacket" + i)).ToArray();
+        Material[] jackets = new Material[4];
+        for (int i = 0; i < 4; i++)
+            jackets[i] = Blank<Material>("Jacket" + i);
         ui.JacketMaterials = jackets;
 
         // the world: Rhinbo, cameras, tracks
@@ -89,8 +95,10 @@ public static class Scenes
         GameManager manager = Add<GameManager>(Obj("GameManager"));
         manager.StartTrack = Player.MakePrefab(StartTrack());
         manager.TutorialTrack = Player.MakePrefab(TutorialTrack());
-        manager.Tracks = new[] { "Track-S", "Track-SL", "Track-SR", "Track-LR" }
-            .Select((name, k) => Player.MakePrefab(RegularTrack(name, k))).ToArray();
+        string[] tracks = { "Track-S", "Track-SL", "Track-SR", "Track-LR" };
+        manager.Tracks = new GameObject[tracks.Length];
+        for (int k = 0; k < tracks.Length; k++)
+            manager.Tracks[k] = Player.MakePrefab(RegularTrack(tracks[k], k));
         PoolManager pool = Add<PoolManager>(Obj("PoolManager"));
         pool.CollectStartEffect = Player.MakePrefab(Obj("CollectStartEffect"));
         pool.SmashEffect = Player.MakePrefab(Obj("SmashEffect"));
@@ -109,7 +117,7 @@ public static class Scenes
         ui.CoinsCounter = Label("Coins", ui.CoinsBar);
         ui.CashBar = Ui("CashBar", null);
         ui.BucksCounter = Label("Bucks", ui.CashBar);
-        foreach (string name in new[] { "ShopButton", "RetryButton", "HomeButton", "ForwardButton", "BackButton",
+        foreach (string name in new string[] { "ShopButton", "RetryButton", "HomeButton", "ForwardButton", "BackButton",
                      "ResumeButton", "PauseHomeButton", "PauseButton" })
             typeof(UIManager).GetField(name).SetValue(ui, Btn(name, null, false));
         GameObject newGame = Ui("NewGame", null);
@@ -146,8 +154,8 @@ public static class Scenes
         ui.SettingsWindow = Ui("SettingsWindow", null, false);
         ui.SoundIcon = Add<Image>(Btn("SoundButton", ui.SettingsWindow));
         ui.MusicIon = Add<Image>(Btn("MusicButton", ui.SettingsWindow));
-        ui.SoundSprites = new[] { Blank<Sprite>("SoundOn"), Blank<Sprite>("SoundOff") };
-        ui.MusicSprites = new[] { Blank<Sprite>("MusicOn"), Blank<Sprite>("MusicOff") };
+        ui.SoundSprites = new Sprite[] { Blank<Sprite>("SoundOn"), Blank<Sprite>("SoundOff") };
+        ui.MusicSprites = new Sprite[] { Blank<Sprite>("MusicOn"), Blank<Sprite>("MusicOff") };
         ui.PauseWindow = Ui("PauseWindow", null, false);
         ui.RateWindowBackground = Ui("RateWindowBackground", null, false);
         ui.RateWindow = Window("RateWindow", "Enjoying the game? Rate it!", "RateButton");
@@ -186,20 +194,26 @@ public static class Scenes
         r.SmashEffect = Obj("SmashEffect", rhinbo, active: false);
         r.ChargeEffect = Obj("ChargeEffect", rhinbo, active: false);
         r.RageModeEffect = Obj("RageModeEffect", rhinbo, active: false);
-        r.RageModeObstacleHitEffects = new[] { Obj("RageHitEffect1", rhinbo, active: false), Obj("RageHitEffect2", rhinbo, active: false) };
+        r.RageModeObstacleHitEffects = new GameObject[] { Obj("RageHitEffect1", rhinbo, active: false), Obj("RageHitEffect2", rhinbo, active: false) };
         r.Magnet = Obj("Magnet", rhinbo, new Vector3(0, 1.5f, 6), "RhinboSensor", false);
         Box(r.Magnet, Vector3.zero, new Vector3(13, 4, 24), true);
 
         // sensors reach 1 to 15 ahead (z) of Rhinbo's feet; lanes are 3 apart
         RhinboSensor left = Sensor("LeftDodge", rhinbo, new Vector3(-3, 1.5f, 0), new Vector3(1.6f, 2.8f, 3));
         RhinboSensor right = Sensor("RightDodge", rhinbo, new Vector3(3, 1.5f, 0), new Vector3(1.6f, 2.8f, 3));
-        r.Sensors = new[] { Sensor("AutoPilot Front Sensor", rhinbo, new Vector3(0, 1.5f, 8), new Vector3(1, 2.8f, 14)), left, right };
+        r.Sensors = new RhinboSensor[] { Sensor("AutoPilot Front Sensor", rhinbo, new Vector3(0, 1.5f, 8), new Vector3(1, 2.8f, 14)), left, right };
         GameObject pilotObject = Obj("RhinboAutoPilot", rhinbo);
         RhinboAutoPilot pilot = Add<RhinboAutoPilot>(pilotObject);
-        pilot.RunSensors = Lanes.Select(x => Sensor("Run", pilotObject, new Vector3(x, 1.5f, 8), new Vector3(1, 2.8f, 14)).gameObject).ToArray();
-        pilot.JumpSensors = Lanes.Select(x => Sensor("Jump", pilotObject, new Vector3(x, 2.25f, 8), new Vector3(1, 1.3f, 14)).gameObject).ToArray();
-        pilot.SlideSensors = Lanes.Select(x => Sensor("Slide", pilotObject, new Vector3(x, 1, 8), new Vector3(1, 1.8f, 14)).gameObject).ToArray();
-        pilot.DodgeSensors = new[] { left.gameObject, right.gameObject };
+        pilot.RunSensors = new GameObject[Lanes.Length];
+        for (int i = 0; i < Lanes.Length; i++)
+            pilot.RunSensors[i] = Sensor("Run", pilotObject, new Vector3(Lanes[i], 1.5f, 8), new Vector3(1, 2.8f, 14)).gameObject;
+        pilot.JumpSensors = new GameObject[Lanes.Length];
+        for (int i = 0; i < Lanes.Length; i++)
+            pilot.JumpSensors[i] = Sensor("Jump", pilotObject, new Vector3(Lanes[i], 2.25f, 8), new Vector3(1, 1.3f, 14)).gameObject;
+        pilot.SlideSensors = new GameObject[Lanes.Length];
+        for (int i = 0; i < Lanes.Length; i++)
+            pilot.SlideSensors[i] = Sensor("Slide", pilotObject, new Vector3(Lanes[i], 1, 8), new Vector3(1, 1.8f, 14)).gameObject;
+        pilot.DodgeSensors = new GameObject[] { left.gameObject, right.gameObject };
         pilot.Navigation = new RhinboAutoPilot.Direction[0];
         return rhinbo;
     }
@@ -231,7 +245,7 @@ public static class Scenes
         over.Coins = Label("Coins", window);
         over.ConnectButton = Btn("ConnectButton", window);
         over.LearboardsButton = Btn("LeaderboardsButton", window);
-        over.GameOverButtons = new[] { Btn("MissionsShortcut", window), Btn("MeShortcut", window) };
+        over.GameOverButtons = new GameObject[] { Btn("MissionsShortcut", window), Btn("MeShortcut", window) };
         return window;
     }
 
@@ -263,7 +277,12 @@ public static class Scenes
             m.SkipButtons[a] = Btn("Skip" + n, row, false);
             m.CollectButtons[a] = Btn("Collect" + n, row, false);
         }
-        m.MissionUIButtons = m.SkipButtons.Concat(m.CollectButtons).Select(b => b.GetComponent<Button>()).ToArray();
+        m.MissionUIButtons = new Button[6];
+        for (int a = 0; a < 3; a++)
+        {
+            m.MissionUIButtons[a] = m.SkipButtons[a].GetComponent<Button>();
+            m.MissionUIButtons[3 + a] = m.CollectButtons[a].GetComponent<Button>();
+        }
         m.RankTitle = Label("Rank", window);
         m.RankBar = Ui("RankBar", window).GetComponent<RectTransform>();
         m.RankPercent = Label("RankPercent", window);
@@ -285,10 +304,14 @@ public static class Scenes
         me.JacketMaterials = jackets;
         me.SelectedJacketName = Label("JacketName", window);
         me.UpgradeDescriptionText = Label("Upgrade", window);
-        me.Jackets = new[] { "Magnet Jacket", "Rage Jacket", "Head Start Jacket", "Regen Jacket" }
-            .Select(name => Add<Image>(Btn(name, window))).ToArray();
+        string[] names = { "Magnet Jacket", "Rage Jacket", "Head Start Jacket", "Regen Jacket" };
+        me.Jackets = new Image[names.Length];
+        for (int i = 0; i < names.Length; i++)
+            me.Jackets[i] = Add<Image>(Btn(names[i], window));
         me.SelectedTick = Ui("SelectedTick", window, false).GetComponent<RectTransform>();
-        me.UpgradeBars = Enumerable.Range(1, 5).Select(i => Add<Image>(Ui("Bar" + i, window))).ToArray();
+        me.UpgradeBars = new Image[5];
+        for (int i = 0; i < 5; i++)
+            me.UpgradeBars[i] = Add<Image>(Ui("Bar" + (i + 1), window));
         me.UpgradeOnSprite = Blank<Sprite>("on");
         me.UpgradeOffSprite = Blank<Sprite>("off");
         me.BuyButton = Btn("BuyButton", window, false);
@@ -328,8 +351,10 @@ public static class Scenes
         box.KeycardIcon = Ui("KeycardIcon", window);
         box.TapToUnlock = Label("TapToUnlock", window, "Tap a box to unlock it");
         box.PrizeText = Label("Prize", window);
-        box.PrizesPrefabs = new[] { "Money Bag", "Head Start", "Instarage", "Big Bucks", "Score Booster" }
-            .Select(name => Player.MakePrefab(Obj(name))).ToArray();
+        string[] prizes = { "Money Bag", "Head Start", "Instarage", "Big Bucks", "Score Booster" };
+        box.PrizesPrefabs = new GameObject[prizes.Length];
+        for (int i = 0; i < prizes.Length; i++)
+            box.PrizesPrefabs[i] = Player.MakePrefab(Obj(prizes[i]));
         box.RateWindow = ui.RateWindow;
         ui.MysteryboxTapToUnlock = box.TapToUnlock.gameObject;
         ui.MysteryboxKeycardIcon = box.KeycardIcon;
@@ -338,7 +363,8 @@ public static class Scenes
         return window;
     }
 
-    // ---------------------------------------------------------------- tracks
+    // ================================================
+    // tracks
     //
     // Start-S, the start track (pivot at zero, so z is world z until the first turn). Rhinbo
     // starts at z -480 in the middle lane, runs about 30 a second (a little faster in time) and
@@ -431,10 +457,10 @@ public static class Scenes
         return t;
     }
 
-    // Ground, Entry and spawn triggers (CONTRACT.md); a junction's Turn trigger carries a
-    // CarTrigger that may block one of its two exits. Rhinbo keeps to the lanes of the ground
-    // under him (its bounds' centre), so a junction track ends its Ground at z 491 and has a
-    // 9 x 9 Ground square centred on the junction: after a turn he keeps to its lanes.
+    // Ground, Entry and spawn triggers, tagged as Rhinbo's script looks for them; a junction's
+    // Turn trigger carries a CarTrigger that may block one of its two exits. Rhinbo keeps to the
+    // lanes of the ground under him (its bounds' centre), so a junction track ends its Ground at
+    // z 491 and has a 9 x 9 Ground square centred on the junction: after a turn he keeps to its lanes.
     static GameObject Track(string name)
     {
         GameObject t = Obj(name);
@@ -451,15 +477,22 @@ public static class Scenes
         Box(turn, new Vector3(0, 2, 495.5f), new Vector3(9, 4, 9), true);
         CarTrigger blocks = Add<CarTrigger>(turn);
         blocks.Cars = new CarMove[0];
-        blocks.Blockages = exits.Select(exit => exit == 'S'
-            ? Obstacle(t, "S-Block", "Blockade", 0, 500.5f, 0, 4, 1, 9)
-            : Obstacle(t, exit + "-Block", "Blockade", exit == 'L' ? -5 : 5, 495.5f, 0, 4, 9, 1)).ToArray();
+        blocks.Blockages = new GameObject[exits.Length];
+        for (int i = 0; i < exits.Length; i++)
+        {
+            char exit = exits[i];
+            if (exit == 'S')
+                blocks.Blockages[i] = Obstacle(t, "S-Block", "Blockade", 0, 500.5f, 0, 4, 1, 9);
+            else
+                blocks.Blockages[i] = Obstacle(t, exit + "-Block", "Blockade", exit == 'L' ? -5 : 5, 495.5f, 0, 4, 9, 1);
+        }
         foreach (GameObject block in blocks.Blockages)
             block.SetActive(false);
         // a side without an exit has a wall, so that a death's knock-back does not throw
         // Rhinbo off the junction (a dead Rhinbo that falls never gets to the save-me window)
-        foreach (char side in "LR".Where(side => !exits.Contains(side)))
-            Obstacle(t, "Kerb", "Wall", side == 'L' ? -5.5f : 5.5f, 495.5f, 0, 4, 9, 1);
+        foreach (char side in "LR")
+            if (!exits.Contains(side))
+                Obstacle(t, "Kerb", "Wall", side == 'L' ? -5.5f : 5.5f, 495.5f, 0, 4, 9, 1);
         return t;
     }
 
@@ -513,11 +546,12 @@ public static class Scenes
         trigger.Blockages = new GameObject[0];
     }
 
-    // ---------------------------------------------------------------- helpers
+    // ================================================
+    // helpers
 
     static GameObject Obj(string name, GameObject parent = null, Vector3 pos = default, string tag = null, bool active = true)
     {
-        var go = new GameObject(name);
+        GameObject go = new GameObject(name);
         if (tag != null)
             go.tag = tag;
         if (parent != null)
@@ -529,7 +563,7 @@ public static class Scenes
 
     static GameObject Ui(string name, GameObject parent, bool active = true)
     {
-        var go = new GameObject(name);
+        GameObject go = new GameObject(name);
         go.AddComponent<RectTransform>();
         if (parent != null)
             go.transform.parent = parent.transform;
