@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float nearClipPlane { get; } = 0.3f;
 
         /// <summary>An orthographic camera's ray: from the screen point on the near plane along the camera's forward.</summary>
         public Ray ScreenPointToRay(Vector3 pos)
@@ -23,20 +23,25 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps the colours set on it.</summary>
+    /// <summary>Nothing is drawn: the colours set on it are not kept.</summary>
     public sealed class Material : Object
     {
-        [NonSerialized] public readonly Dictionary<string, Color> Colors = new Dictionary<string, Color>();
-        public void SetColor(string name, Color value) => Colors[name] = value;
+        public void SetColor(string name, Color value) { }
     }
 
     public class Renderer : Component
     {
-        internal bool _enabled = true;
         internal Material _material;
-        public bool enabled { get => _enabled; set => _enabled = value; }
         /// <summary>The renderer's material (made on first use when none was set).</summary>
-        public Material material { get => _material ?? (_material = new Material { _name = name }); set => _material = value; }
+        public Material material
+        {
+            get
+            {
+                if ((object)_material == null) _material = new Material { _name = name };
+                return _material;
+            }
+            set { _material = value; }
+        }
     }
 
     public sealed class SkinnedMeshRenderer : Renderer { }
@@ -51,10 +56,10 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, _name = texture != null ? texture.name : "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { _name = texture != null ? texture.name : "" };
+        }
     }
 
     public struct AnimatorStateInfo
@@ -62,53 +67,58 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
     }
 
-    /// <summary>Keeps the triggers set (in order) and the last float and bool values.</summary>
+    /// <summary>Keeps the last float values.</summary>
     public sealed class Animator : Behaviour
     {
-        [NonSerialized] public readonly List<string> Triggers = new List<string>();
         [NonSerialized] public readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
-        [NonSerialized] public readonly Dictionary<string, bool> Bools = new Dictionary<string, bool>();
         public float speed { get; set; } = 1f;
-        public void SetTrigger(string name) => Triggers.Add(name);
-        public void SetFloat(string name, float value) => Floats[name] = value;
+        public void SetTrigger(string name) { }
+        public void SetFloat(string name, float value) { Floats[name] = value; }
         /// <summary>Moves toward value as Unity's damped SetFloat does.</summary>
         public void SetFloat(string name, float value, float dampTime, float deltaTime)
         {
             float cur = GetFloat(name);
             Floats[name] = dampTime <= 0 ? value : cur + (value - cur) * Mathf.Clamp01(deltaTime / dampTime);
         }
-        public float GetFloat(string name) => Floats.TryGetValue(name, out float v) ? v : 0f;
-        public void SetBool(string name, bool value) => Bools[name] = value;
+        public float GetFloat(string name)
+        {
+            float v;
+            return Floats.TryGetValue(name, out v) ? v : 0f;
+        }
+        public void SetBool(string name, bool value) { }
         /// <summary>A running clip of one second played at speed.</summary>
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = Time.time * speed };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { normalizedTime = Time.time * speed }; }
     }
 
     public sealed class AudioClip : Object
     {
         /// <summary>Seconds; a one-shot Play counts as playing for this long.</summary>
-        public float length { get; set; } = 1f;
+        public float length { get; } = 1f;
     }
 
-    /// <summary>Keeps what was played; isPlaying lasts the clip's length unless looping.</summary>
+    /// <summary>isPlaying lasts the clip's length unless looping.</summary>
     public sealed class AudioSource : Behaviour
     {
-        [NonSerialized] public readonly List<AudioClip> Played = new List<AudioClip>();
         [NonSerialized] bool _playing;
         [NonSerialized] double _startedAt;
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool isPlaying => _playing && clip != null && (loop || Time._time < _startedAt + clip.length);
-        public void Play() { _playing = true; _startedAt = Time._time; if (clip != null) Played.Add(clip); }
-        public void Stop() => _playing = false;
-        public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) Played.Add(clip); }
+        public float volume { set { } }
+        public bool isPlaying { get { return _playing && clip != null && (loop || Time._time < _startedAt + clip.length); } }
+        public void Play() { _playing = true; _startedAt = Time._time; }
+        public void Stop() { _playing = false; }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public sealed class WWWForm
     {
         internal readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string fieldName, string value) => _fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        public void AddField(string fieldName, string value)
+        {
+            if (value == null) value = "";
+            _fields.Add(new KeyValuePair<string, string>(fieldName, value));
+        }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
     }
 
     /// <summary>
@@ -126,30 +136,34 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            _task = Task.Run(async () =>
-            {
-                try
-                {
-                    HttpResponseMessage r = form == null
-                        ? await _http.GetAsync(url)
-                        : await _http.PostAsync(url, new FormUrlEncodedContent(form._fields));
-                    _bytes = await r.Content.ReadAsByteArrayAsync();
-                    _text = System.Text.Encoding.UTF8.GetString(_bytes);
-                    if (!r.IsSuccessStatusCode) _error = (int)r.StatusCode + " " + r.ReasonPhrase;
-                }
-                catch (Exception e) { _error = e is TaskCanceledException ? "Request timeout" : e.Message; }
-                _done = true;
-            });
+            _form = form;
+            _task = Task.Run(new Func<Task>(Fetch));
         }
 
         readonly string url;
+        readonly WWWForm _form;
         readonly Task _task;
-        public bool isDone => _done;
+
+        async Task Fetch()
+        {
+            try
+            {
+                HttpResponseMessage r = _form == null
+                    ? await _http.GetAsync(url)
+                    : await _http.PostAsync(url, new FormUrlEncodedContent(_form._fields));
+                _bytes = await r.Content.ReadAsByteArrayAsync();
+                _text = System.Text.Encoding.UTF8.GetString(_bytes);
+                if (!r.IsSuccessStatusCode) _error = (int)r.StatusCode + " " + r.ReasonPhrase;
+            }
+            catch (Exception e) { _error = e is TaskCanceledException ? "Request timeout" : e.Message; }
+            _done = true;
+        }
+
         internal bool Finish() { _task.Wait(); return true; }
         /// <summary>Null on success (2xx).</summary>
-        public string error => _done ? _error : null;
-        public string text => _done ? _text : "";
-        byte[] bytes => _done ? _bytes : new byte[0];
+        public string error { get { return _done ? _error : null; } }
+        public string text { get { return _done ? _text : ""; } }
+        byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
         /// <summary>A texture with the PNG's width and height (from its IHDR), or null when the body is not a PNG.</summary>
         public Texture2D texture
         {
@@ -166,9 +180,9 @@ namespace UnityEngine
     /// <summary>Off Android every call answers null or the default.</summary>
     public class AndroidJavaObject
     {
-        public T GetStatic<T>(string fieldName) => default;
-        public T Call<T>(string methodName, params object[] args) => default;
-        public T CallStatic<T>(string methodName, params object[] args) => default;
+        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
     }
 
     public sealed class AndroidJavaClass : AndroidJavaObject

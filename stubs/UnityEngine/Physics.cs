@@ -8,10 +8,17 @@ namespace UnityEngine
     public class Collider : Component
     {
         internal bool _enabled = true;
-        public bool enabled { get => _enabled; set => _enabled = value; }
+        public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public bool isTrigger { get; set; }
         /// <summary>The world axis-aligned box.</summary>
-        public Bounds bounds => LocalBox(out Vector3 c, out Vector3 h) ? transform.WorldBounds(c, h) : new Bounds(transform.position, Vector3.zero);
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 c, h;
+                return LocalBox(out c, out h) ? transform.WorldBounds(c, h) : new Bounds(transform.position, Vector3.zero);
+            }
+        }
         internal virtual bool LocalBox(out Vector3 center, out Vector3 half) { center = half = Vector3.zero; return false; }
         /// <summary>The Rigidbody on this object or its nearest parent that has one.</summary>
         public Rigidbody attachedRigidbody
@@ -19,11 +26,14 @@ namespace UnityEngine
             get
             {
                 for (Transform t = transform; t != null; t = t._parent)
-                    if (t._go.GetComponent<Rigidbody>() is Rigidbody rb) return rb;
+                {
+                    Rigidbody rb = t._go.GetComponent<Rigidbody>();
+                    if (rb != null) return rb;
+                }
                 return null;
             }
         }
-        internal bool Live => !_destroyed && _enabled && _go.activeInHierarchy;
+        internal bool Live { get { return !_destroyed && _enabled && _go.activeInHierarchy; } }
         /// <summary>The Rigidbody or CharacterController that moves this collider, or null for a static one.</summary>
         internal Component Body
         {
@@ -50,22 +60,18 @@ namespace UnityEngine
     public struct ControllerColliderHit
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
+        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public sealed class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
+        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     /// <summary>
@@ -76,7 +82,7 @@ namespace UnityEngine
     {
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
-        public float stepOffset { get; set; } = 0.3f;
+        public float stepOffset { get; } = 0.3f;
         public Vector3 center { get; set; }
         public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
@@ -96,31 +102,48 @@ namespace UnityEngine
 
         const float Eps = 0.001f, StepLength = 0.1f, GroundGap = 0.02f;
 
-        static float Flat(Vector3 v) => new Vector2(v.x, v.z).magnitude;
+        // A solid collider near the move, with its box.
+        sealed class Solid
+        {
+            internal readonly Collider _collider;
+            internal readonly Bounds _bounds;
+            internal Solid(Collider collider, Bounds bounds) { _collider = collider; _bounds = bounds; }
+        }
 
-        static bool Overlap(Bounds a, Bounds b) =>
-            a.min.x < b.max.x - Eps && a.max.x > b.min.x + Eps && a.min.y < b.max.y - Eps && a.max.y > b.min.y + Eps &&
-            a.min.z < b.max.z - Eps && a.max.z > b.min.z + Eps;
+        static float Flat(Vector3 v) { return new Vector2(v.x, v.z).magnitude; }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            return a.min.x < b.max.x - Eps && a.max.x > b.min.x + Eps && a.min.y < b.max.y - Eps && a.max.y > b.min.y + Eps &&
+                a.min.z < b.max.z - Eps && a.max.z > b.min.z + Eps;
+        }
+
+        static bool OverlapsAny(List<Solid> near, Bounds box)
+        {
+            foreach (Solid s in near)
+                if (Overlap(box, s._bounds)) return true;
+            return false;
+        }
 
         public void Move(Vector3 motion)
         {
             if (!Live) return;
             Transform t = transform;
             Vector3 start = t.position, pos = start;
-            var hits = new List<Collider>();
+            List<Collider> hits = new List<Collider>();
 
             // Solid colliders near the whole move, without this object's own hierarchy.
             Bounds sweep = BoxAt(start);
             Bounds end = BoxAt(start + motion);
             Vector3 lo = Vector3.Min(sweep.min, end.min) - Vector3.one, hi = Vector3.Max(sweep.max, end.max) + Vector3.one;
-            var near = new List<(Collider c, Bounds b)>();
+            List<Solid> near = new List<Solid>();
             Transform root = t;
             foreach (Collider c in Physics._colliders)
             {
                 if (c.isTrigger || !c.Live || c.transform.IsChildOf(root)) continue;
                 Bounds b = c.bounds;
                 if (b.max.x < lo.x || b.min.x > hi.x || b.max.y < lo.y || b.min.y > hi.y || b.max.z < lo.z || b.min.z > hi.z) continue;
-                near.Add((c, b));
+                near.Add(new Solid(c, b));
             }
 
             // Horizontal, in steps; a collider that it starts to overlap, or already overlaps and moves deeper into, stops it.
@@ -132,15 +155,18 @@ namespace UnityEngine
                 Bounds before = BoxAt(pos), after = BoxAt(next);
                 Collider blocker = null;
                 float rise = 0;
-                foreach (var (c, b) in near)
+                foreach (Solid s in near)
+                {
+                    Bounds b = s._bounds;
                     if (Overlap(after, b) && (!Overlap(before, b) || Flat(after.center - b.center) < Flat(before.center - b.center) - 1e-5f))
-                    { blocker = c; rise = b.max.y - after.min.y; break; }
+                    { blocker = s._collider; rise = b.max.y - after.min.y; break; }
+                }
                 if (blocker != null)
                 {
                     hits.Add(blocker);
                     // A step no higher than stepOffset is climbed, as Unity's controller does.
                     Vector3 up = next + new Vector3(0, rise, 0);
-                    if (rise > 0 && rise <= stepOffset && !near.Exists(x => Overlap(BoxAt(up), x.b)))
+                    if (rise > 0 && rise <= stepOffset && !OverlapsAny(near, BoxAt(up)))
                     {
                         pos = up;
                         continue;
@@ -163,12 +189,15 @@ namespace UnityEngine
                     Bounds before = BoxAt(pos), after = BoxAt(next);
                     Collider blocker = null;
                     float top = float.NegativeInfinity, bottom = float.PositiveInfinity;
-                    foreach (var (c, b) in near)
+                    foreach (Solid s in near)
+                    {
+                        Bounds b = s._bounds;
                         if (Overlap(after, b) && !Overlap(before, b))
                         {
-                            if (dy < 0 && b.max.y > top) { top = b.max.y; blocker = c; }
-                            if (dy > 0 && b.min.y < bottom) { bottom = b.min.y; blocker = c; }
+                            if (dy < 0 && b.max.y > top) { top = b.max.y; blocker = s._collider; }
+                            if (dy > 0 && b.min.y < bottom) { bottom = b.min.y; blocker = s._collider; }
                         }
+                    }
                     if (blocker != null)
                     {
                         if (dy < 0)
@@ -192,14 +221,17 @@ namespace UnityEngine
             {
                 // Standing on a top just below the box counts as grounded (and touching it when moving down).
                 Bounds box = BoxAt(pos);
-                foreach (var (c, b) in near)
+                foreach (Solid s in near)
+                {
+                    Bounds b = s._bounds;
                     if (box.min.y >= b.max.y - Eps && box.min.y <= b.max.y + GroundGap &&
                         box.min.x < b.max.x - Eps && box.max.x > b.min.x + Eps && box.min.z < b.max.z - Eps && box.max.z > b.min.z + Eps)
                     {
                         grounded = true;
-                        if (dy < 0) ground = c;
+                        if (dy < 0) ground = s._collider;
                         break;
                     }
+                }
             }
 
             t.position = pos;
@@ -214,10 +246,25 @@ namespace UnityEngine
     public static class Physics
     {
         internal static readonly List<Collider> _colliders = new List<Collider>();
-        static HashSet<(Collider, Collider)> _pairs = new HashSet<(Collider, Collider)>();
+        static HashSet<Pair> _pairs = new HashSet<Pair>();
 
-        static bool Overlap(Bounds a, Bounds b) =>
-            a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y && a.min.z < b.max.z && a.max.z > b.min.z;
+        // Two overlapping colliders, the one with the lower id first.
+        sealed class Pair
+        {
+            internal readonly Collider _a, _b;
+            internal Pair(Collider a, Collider b) { _a = a; _b = b; }
+            public override bool Equals(object o)
+            {
+                Pair p = o as Pair;
+                return p != null && _a == p._a && _b == p._b;
+            }
+            public override int GetHashCode() { return HashCode.Combine(_a, _b); }
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            return a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y && a.min.z < b.max.z && a.max.z > b.min.z;
+        }
 
         /// <summary>
         /// One step: every collider under a Rigidbody or CharacterController is
@@ -227,9 +274,9 @@ namespace UnityEngine
         /// </summary>
         internal static void Step()
         {
-            var live = new List<Collider>();
-            var bounds = new List<Bounds>();
-            var bodies = new List<Component>();
+            List<Collider> live = new List<Collider>();
+            List<Bounds> bounds = new List<Bounds>();
+            List<Component> bodies = new List<Component>();
             foreach (Collider c in _colliders)
                 if (c.Live)
                 {
@@ -238,8 +285,8 @@ namespace UnityEngine
                     bodies.Add(c.Body);
                 }
 
-            var now = new HashSet<(Collider, Collider)>();
-            var began = new List<(Collider, Collider)>();
+            HashSet<Pair> now = new HashSet<Pair>();
+            List<Pair> began = new List<Pair>();
             for (int i = 0; i < live.Count; i++)
             {
                 if (bodies[i] == null) continue;
@@ -250,25 +297,29 @@ namespace UnityEngine
                     Collider a = live[i], b = live[j];
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && !(bodies[i] is Rigidbody) && !(bodies[j] is Rigidbody)) continue;
-                    var key = a._id < b._id ? (a, b) : (b, a);
+                    Pair key = a._id < b._id ? new Pair(a, b) : new Pair(b, a);
                     now.Add(key);
                     if (!_pairs.Contains(key)) began.Add(key);
                 }
             }
 
-            var ended = new List<(Collider, Collider)>();
-            foreach (var p in _pairs)
+            List<Pair> ended = new List<Pair>();
+            foreach (Pair p in _pairs)
                 if (!now.Contains(p)) ended.Add(p);
             _pairs = now;
 
-            foreach (var (a, b) in ended)
+            foreach (Pair p in ended)
+            {
+                Collider a = p._a, b = p._b;
                 if (a.isTrigger || b.isTrigger)
                 {
                     if (a.Live) Engine.SendToObject(a._go, "OnTriggerExit", b, true);
                     if (b.Live) Engine.SendToObject(b._go, "OnTriggerExit", a, true);
                 }
-            foreach (var (a, b) in began)
+            }
+            foreach (Pair p in began)
             {
+                Collider a = p._a, b = p._b;
                 if (a.isTrigger || b.isTrigger)
                 {
                     if (a.Live && b.Live) Engine.SendToObject(a._go, "OnTriggerEnter", b, true);
@@ -285,7 +336,7 @@ namespace UnityEngine
         /// <summary>Every live collider (triggers too) whose box meets the sphere.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
-            var list = new List<Collider>();
+            List<Collider> list = new List<Collider>();
             foreach (Collider c in _colliders)
             {
                 if (!c.Live) continue;
@@ -295,21 +346,22 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
         /// <summary>The nearest live collider box (triggers too) that the ray meets within maxDistance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
-            hitInfo = default;
+            hitInfo = default(RaycastHit);
             float best = maxDistance;
             bool found = false;
             foreach (Collider c in _colliders)
             {
                 if (!c.Live) continue;
                 Bounds b = c.bounds;
-                if (!RayBox(ray, b, out float d) || d > best) continue;
+                float d;
+                if (!RayBox(ray, b, out d) || d > best) continue;
                 best = d;
                 found = true;
-                hitInfo = new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d };
+                hitInfo = new RaycastHit { collider = c };
             }
             return found;
         }

@@ -35,6 +35,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem
     {
         public static EventSystem current { get; } = new EventSystem();
-        public bool IsPointerOverGameObject(int pointerId) => false;
+        public bool IsPointerOverGameObject(int pointerId) { return false; }
     }
 }
