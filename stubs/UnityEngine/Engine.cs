@@ -203,8 +203,7 @@ namespace UnityEngine
                 if (e.dead || e.owner._destroyed) { e.dead = true; continue; }
                 if (e.at > Time._time + 1e-6) continue;
                 if (e.rate > 0) e.at += e.rate; else e.dead = true;
-                if (!Call(e.owner, e.name))
-                    Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.name + " couldn't be called.");
+                Call(e.owner, e.name);
             }
             _invokes.RemoveAll(e => e.dead);
         }
@@ -234,21 +233,16 @@ namespace UnityEngine
                 foreach (GameObject g in all)
                     foreach (Component c in g._components.ToArray())
                         if (c is MonoBehaviour b && b._onEnabled) { b._onEnabled = false; Call(b, "OnDisable"); }
-                foreach (GameObject g in all)
-                    foreach (Component c in g._components.ToArray())
-                        if (c is MonoBehaviour b && b._awoken && !g._prefab) Call(b, "OnDestroy");
                 foreach (GameObject g in all) Kill(g);
                 Transform t = go.transform;
                 t._parent?._children.Remove(t);
                 t._parent = null;
             }
-            else if (obj is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
             else if (obj is Component comp)
             {
                 if (comp is MonoBehaviour b)
                 {
                     if (b._onEnabled) { b._onEnabled = false; Call(b, "OnDisable"); }
-                    if (b._awoken) Call(b, "OnDestroy");
                     StopCoroutines(b);
                 }
                 comp._destroyed = true;
@@ -284,9 +278,7 @@ namespace UnityEngine
         // ---------------------------------------------------------------- Instantiate
         internal static T Instantiate<T>(T original, bool setPose, Vector3 pos, Quaternion rot) where T : Object
         {
-            if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null) throw new ArgumentException("Only a GameObject or a component can be instantiated: " + original.name);
 
             var map = new Dictionary<Object, Object>();
             var made = new List<GameObject>();
@@ -331,46 +323,27 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Copies what Unity serializes: the engine's own component state, and the game's public and [SerializeField] fields.</summary>
-        static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
+        /// <summary>Copies the engine's own component state and the game's public fields; references to objects inside the copied hierarchy point to their copies.</summary>
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (NotSerialized(f) || f.IsInitOnly) continue;
-                    bool engine = t.Assembly == _engine;
-                    if (!engine && !IsSerialized(f)) continue;
-                    object v = CopyValue(f.GetValue(src), map, depth);
-                    if (v == null && !engine) v = DefaultFor(f.FieldType);
-                    f.SetValue(dst, v);
+                    if (t.Assembly != _engine && !f.IsPublic) continue;
+                    f.SetValue(dst, CopyValue(f.GetValue(src), map));
                 }
         }
 
-        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+        static object CopyValue(object v, Dictionary<Object, Object> map)
         {
             switch (v)
             {
-                case null: return null;
                 case Object o: return map.TryGetValue(o, out Object c) ? c : o;
-                case string _: return v;
                 case Array a:
                     Array na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                    for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map, depth), i);
+                    for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);
                     return na;
-            }
-            Type t = v.GetType();
-            if (t.IsValueType) return v;
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var nl = (IList)Activator.CreateInstance(t);
-                foreach (object e in (IList)v) nl.Add(CopyValue(e, map, depth));
-                return nl;
-            }
-            if (IsUserSerializableClass(t) && depth < 7)
-            {
-                object n = Activator.CreateInstance(t, true);
-                CopyFields(v, n, map, depth + 1);
-                return n;
             }
             return v;
         }
@@ -379,42 +352,16 @@ namespace UnityEngine
         static bool NotSerialized(FieldInfo f) => (f.Attributes & FieldAttributes.NotSerialized) != 0;
 #pragma warning restore SYSLIB0050
 
-        static bool IsSerialized(FieldInfo f) =>
-            (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !NotSerialized(f) && IsSerializableType(f.FieldType, true);
-
-        static bool IsSerializableType(Type t, bool allowCollection)
-        {
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.IsValueType && t.Assembly == _engine) return true;
-            if (t.IsArray) return allowCollection && t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType(), false);
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-                return allowCollection && IsSerializableType(t.GetGenericArguments()[0], false);
-            return IsUserSerializableClass(t) || (t.IsValueType && t.IsDefined(typeof(SerializableAttribute), false) && !IsSystem(t));
-        }
-
-        static bool IsUserSerializableClass(Type t) =>
-            t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && !IsSystem(t)
-            && !typeof(Delegate).IsAssignableFrom(t);
-
-        static bool IsSystem(Type t) => t.Namespace != null && (t.Namespace == "System" || t.Namespace.StartsWith("System."));
-
-        /// <summary>What Unity's serialization puts in a null field: empty arrays, lists and strings, new [Serializable] objects.</summary>
-        static object DefaultFor(Type t)
-        {
-            if (t == typeof(string)) return "";
-            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
-            if (IsUserSerializableClass(t) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                return Activator.CreateInstance(t, true);
-            return null;
-        }
-
+        /// <summary>What Unity's serialization puts in a null public field of a script: an empty string or array.</summary>
         internal static void FillSerializedDefaults(Component c)
         {
             for (Type t = c.GetType(); t != null && t.Assembly != _engine; t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (IsSerialized(f) && f.GetValue(c) == null)
-                        f.SetValue(c, DefaultFor(f.FieldType));
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (NotSerialized(f) || f.IsInitOnly || f.GetValue(c) != null) continue;
+                    if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                    else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                }
         }
 
         // ---------------------------------------------------------------- prefabs
@@ -441,7 +388,6 @@ namespace UnityEngine
         // ---------------------------------------------------------------- frame and scenes
         internal static void Frame()
         {
-            if (_inFrame) throw new InvalidOperationException("Player.Frame() was called during a frame.");
             _inFrame = true;
             Time.Advance();
             Input.BeginFrame();
@@ -497,11 +443,6 @@ namespace UnityEngine
         internal static AsyncOperation LoadScene(string name)
         {
             var op = new AsyncOperation();
-            if (!_builders.ContainsKey(name))
-            {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
-                return op;
-            }
             _pendingOps.Add(op);
             if (_inFrame) _pendingScene = name;
             else LoadNow(name);

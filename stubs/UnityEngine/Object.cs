@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-
     /// <summary>Base of everything the engine owns. A destroyed object compares equal to null and is false.</summary>
     public class Object
     {
@@ -54,7 +52,6 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> _components = new List<Component>();
         [NonSerialized] internal bool _active = true, _prefab, _kept;
         [NonSerialized] internal string _tag = "Untagged";
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         internal GameObject(string name, bool joinScene)
         {
@@ -124,7 +121,7 @@ namespace UnityEngine
         [NonSerialized] internal GameObject _go;
         public GameObject gameObject => _go;
         public Transform transform => _go.transform;
-        public string tag { get => _go.tag; set => _go.tag = value; }
+        public string tag => _go.tag;
         internal override string GetName() => _go._name;
         internal override void SetName(string value) => _go._name = value;
         public bool CompareTag(string tag) => _go._tag == tag;
@@ -155,12 +152,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null) throw new ArgumentNullException(nameof(routine));
-            if (!_go.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
-                return null;
-            }
             return Engine.StartCoroutine(this, routine);
         }
         public void StopAllCoroutines()

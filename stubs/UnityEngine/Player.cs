@@ -48,11 +48,11 @@ namespace UnityEngine
         public static float timeScale
         {
             get => _timeScale;
-            set { if (value < 0) throw new ArgumentException("Time.timeScale can't be negative"); _timeScale = value; }
+            set => _timeScale = value;
         }
     }
 
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
     public struct Touch
     {
@@ -64,7 +64,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Escape = 27, Space = 32, A = 97, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        Escape = 27, Space = 32, A = 97, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
     }
 
     public static class Input
