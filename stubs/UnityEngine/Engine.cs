@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
-        static readonly List<(Object obj, double at)> _destroyQueue = new List<(Object, double)>();
+        static readonly List<DestroyEntry> _destroyQueue = new List<DestroyEntry>();
         internal static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
         internal static bool _building, _inFrame;
         static string _pendingScene;
@@ -21,18 +21,21 @@ namespace UnityEngine
         static readonly Assembly _engine = typeof(Object).Assembly;
 
         sealed class InvokeEntry { public MonoBehaviour owner; public string name; public double at; public float rate; public bool dead; }
+        sealed class DestroyEntry { public Object obj; public double at; }
 
-        // ---------------------------------------------------------------- registration and lifecycle
-        internal static void Register(GameObject go) => _objects.Add(go);
+        // ================================================
+        // registration and lifecycle
+        internal static void Register(GameObject go) { _objects.Add(go); }
 
         internal static void Added(Component c)
         {
-            if (c is MonoBehaviour b)
+            if (c is MonoBehaviour)
             {
+                MonoBehaviour b = (MonoBehaviour)c;
                 b._msgs = Messages.For(b.GetType());
                 _behaviours.Add(b);
             }
-            else if (c is Collider col) Physics._colliders.Add(col);
+            else if (c is Collider) Physics._colliders.Add((Collider)c);
         }
 
         /// <summary>Brings the object and its children in line with their active state (Awake, OnEnable, OnDisable).</summary>
@@ -48,7 +51,8 @@ namespace UnityEngine
             if (_building || go._prefab || go._destroyed) return;
             foreach (Component c in go._components.ToArray())
             {
-                if (!(c is MonoBehaviour b) || b._destroyed) continue;
+                MonoBehaviour b = c as MonoBehaviour;
+                if (b == null || b._destroyed) continue;
                 bool active = go.activeInHierarchy;
                 if (active && !b._awoken) { b._awoken = true; Call(b, "Awake"); }
                 bool on = go.activeInHierarchy && b._enabled && !b._destroyed;
@@ -64,25 +68,48 @@ namespace UnityEngine
             b._coroutines.Clear();
         }
 
-        // ---------------------------------------------------------------- messages
+        // ================================================
+        // messages
         internal sealed class Messages
         {
             public MethodInfo Update, LateUpdate, FixedUpdate;
             static readonly Dictionary<Type, Messages> _cache = new Dictionary<Type, Messages>();
             public static Messages For(Type t)
             {
-                if (!_cache.TryGetValue(t, out Messages m))
-                    _cache[t] = m = new Messages { Update = Find(t, "Update", false), LateUpdate = Find(t, "LateUpdate", false), FixedUpdate = Find(t, "FixedUpdate", false) };
+                Messages m;
+                if (!_cache.TryGetValue(t, out m))
+                {
+                    m = new Messages { Update = Find(t, "Update", false), LateUpdate = Find(t, "LateUpdate", false), FixedUpdate = Find(t, "FixedUpdate", false) };
+                    _cache[t] = m;
+                }
                 return m;
             }
         }
 
-        static readonly Dictionary<(Type, string, bool), MethodInfo> _methods = new Dictionary<(Type, string, bool), MethodInfo>();
+        // The key of a found method: the type, the message's name and whether it takes one parameter.
+        sealed class MethodKey
+        {
+            public Type type;
+            public string name;
+            public bool withArg;
+
+            public override bool Equals(object o)
+            {
+                MethodKey k = o as MethodKey;
+                return k != null && k.type == type && k.name == name && k.withArg == withArg;
+            }
+
+            public override int GetHashCode() { return type.GetHashCode() ^ name.GetHashCode() ^ (withArg ? 1 : 0); }
+        }
+
+        static readonly Dictionary<MethodKey, MethodInfo> _methods = new Dictionary<MethodKey, MethodInfo>();
 
         /// <summary>The method a message calls: by name, private ones too, with one parameter (withArg) or none.</summary>
         internal static MethodInfo Find(Type type, string name, bool withArg)
         {
-            if (_methods.TryGetValue((type, name, withArg), out MethodInfo found)) return found;
+            MethodKey key = new MethodKey { type = type, name = name, withArg = withArg };
+            MethodInfo found;
+            if (_methods.TryGetValue(key, out found)) return found;
             MethodInfo none = null, one = null;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -92,8 +119,9 @@ namespace UnityEngine
                     if (n == 0 && none == null) none = m;
                     if (n == 1 && one == null) one = m;
                 }
-            found = withArg ? one ?? none : none;
-            _methods[(type, name, withArg)] = found;
+            if (withArg && one != null) found = one;
+            else found = none;
+            _methods[key] = found;
             return found;
         }
 
@@ -109,10 +137,14 @@ namespace UnityEngine
         {
             try
             {
-                object r = m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg });
-                if (r is IEnumerator e && b._go.activeInHierarchy) StartCoroutine(b, e);
+                object r = m.Invoke(b, m.GetParameters().Length == 0 ? null : new object[] { arg });
+                if (r is IEnumerator && b._go.activeInHierarchy) StartCoroutine(b, (IEnumerator)r);
             }
-            catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+            catch (TargetInvocationException ex)
+            {
+                if (ex.InnerException != null) Debug.LogException(ex.InnerException);
+                else Debug.LogException(ex);
+            }
             catch (ArgumentException ex) { Debug.LogException(ex); }
         }
 
@@ -121,14 +153,18 @@ namespace UnityEngine
         {
             bool any = false;
             foreach (Component c in go._components.ToArray())
-                if (c is MonoBehaviour b && !b._destroyed && Call(b, name, arg, withArg)) any = true;
+            {
+                MonoBehaviour b = c as MonoBehaviour;
+                if (b != null && !b._destroyed && Call(b, name, arg, withArg)) any = true;
+            }
             return any;
         }
 
-        // ---------------------------------------------------------------- coroutines
+        // ================================================
+        // coroutines
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { _owner = owner };
+            Coroutine c = new Coroutine { _owner = owner };
             c._stack.Push(routine);
             owner._coroutines.Add(c);
             _coroutines.Add(c);
@@ -154,8 +190,8 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested) { c._stack.Push(nested); continue; }
-                if (y is WaitForSeconds w) c._resumeAt = (float)(Time._time + w._seconds);
+                if (y is IEnumerator) { c._stack.Push((IEnumerator)y); continue; }
+                if (y is WaitForSeconds) c._resumeAt = (float)(Time._time + ((WaitForSeconds)y)._seconds);
                 c._wait = y;
                 return;
             }
@@ -164,14 +200,12 @@ namespace UnityEngine
 
         static bool Ready(Coroutine c)
         {
-            switch (c._wait)
-            {
-                case WaitForSeconds _: return Time._time + 1e-6 >= c._resumeAt;
-                case WWW w: return w.Finish();
-                case AsyncOperation a: return a.isDone;
-                case Coroutine o: return o._done;
-                default: return true;
-            }
+            object w = c._wait;
+            if (w is WaitForSeconds) return Time._time + 1e-6 >= c._resumeAt;
+            if (w is WWW) return ((WWW)w).Finish();
+            if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
+            if (w is Coroutine) return ((Coroutine)w)._done;
+            return true;
         }
 
         static void RunCoroutines()
@@ -182,10 +216,12 @@ namespace UnityEngine
                 if (c._owner._destroyed || !c._owner._go.activeInHierarchy) { c._done = true; continue; }
                 if (Ready(c)) Step(c);
             }
-            _coroutines.RemoveAll(c => c._done);
+            for (int i = _coroutines.Count - 1; i >= 0; i--)
+                if (_coroutines[i]._done) _coroutines.RemoveAt(i);
         }
 
-        // ---------------------------------------------------------------- Invoke
+        // ================================================
+        // Invoke
         internal static void AddInvoke(MonoBehaviour owner, string name, float time, float rate)
         {
             if (rate == 0f || (rate > 0f && rate < 0.00001f))
@@ -205,42 +241,59 @@ namespace UnityEngine
                 if (e.rate > 0) e.at += e.rate; else e.dead = true;
                 Call(e.owner, e.name);
             }
-            _invokes.RemoveAll(e => e.dead);
+            for (int i = _invokes.Count - 1; i >= 0; i--)
+                if (_invokes[i].dead) _invokes.RemoveAt(i);
         }
 
-        // ---------------------------------------------------------------- Destroy
+        // ================================================
+        // Destroy
         internal static void QueueDestroy(Object obj, float t)
         {
             if (!Object.Alive(obj)) return;
-            _destroyQueue.Add((obj, Time._time + t));
+            _destroyQueue.Add(new DestroyEntry { obj = obj, at = Time._time + t });
         }
 
         static void ProcessDestroys()
         {
             if (_destroyQueue.Count == 0) return;
-            var due = new List<Object>();
-            _destroyQueue.RemoveAll(d => { if (d.at <= Time._time + 1e-6) { due.Add(d.obj); return true; } return false; });
+            List<Object> due = new List<Object>();
+            for (int i = 0; i < _destroyQueue.Count; )
+            {
+                if (_destroyQueue[i].at <= Time._time + 1e-6)
+                {
+                    due.Add(_destroyQueue[i].obj);
+                    _destroyQueue.RemoveAt(i);
+                }
+                else i++;
+            }
             foreach (Object o in due) DestroyNow(o);
         }
 
         static void DestroyNow(Object obj)
         {
             if (!Object.Alive(obj)) return;
-            if (obj is GameObject go)
+            if (obj is GameObject)
             {
-                var all = new List<GameObject>();
+                GameObject go = (GameObject)obj;
+                List<GameObject> all = new List<GameObject>();
                 CollectTree(go, all);
                 foreach (GameObject g in all)
                     foreach (Component c in g._components.ToArray())
-                        if (c is MonoBehaviour b && b._onEnabled) { b._onEnabled = false; Call(b, "OnDisable"); }
+                    {
+                        if (!(c is MonoBehaviour)) continue;
+                        MonoBehaviour b = (MonoBehaviour)c;
+                        if (b._onEnabled) { b._onEnabled = false; Call(b, "OnDisable"); }
+                    }
                 foreach (GameObject g in all) Kill(g);
                 Transform t = go.transform;
-                t._parent?._children.Remove(t);
+                if (t._parent != null) t._parent._children.Remove(t);
                 t._parent = null;
             }
-            else if (obj is Component comp)
+            else if (obj is Component)
             {
-                if (comp is MonoBehaviour b)
+                Component comp = (Component)obj;
+                MonoBehaviour b = comp as MonoBehaviour;
+                if (b != null)
                 {
                     if (b._onEnabled) { b._onEnabled = false; Call(b, "OnDisable"); }
                     StopCoroutines(b);
@@ -263,28 +316,34 @@ namespace UnityEngine
             foreach (Component c in g._components)
             {
                 c._destroyed = true;
-                if (c is MonoBehaviour b) StopCoroutines(b);
+                if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c);
             }
             g._destroyed = true;
         }
 
         static void Compact()
         {
-            _objects.RemoveAll(g => g._destroyed);
-            _behaviours.RemoveAll(b => b._destroyed);
-            Physics._colliders.RemoveAll(c => c._destroyed);
+            for (int i = _objects.Count - 1; i >= 0; i--)
+                if (_objects[i]._destroyed) _objects.RemoveAt(i);
+            for (int i = _behaviours.Count - 1; i >= 0; i--)
+                if (_behaviours[i]._destroyed) _behaviours.RemoveAt(i);
+            for (int i = Physics._colliders.Count - 1; i >= 0; i--)
+                if (Physics._colliders[i]._destroyed) Physics._colliders.RemoveAt(i);
         }
 
-        // ---------------------------------------------------------------- Instantiate
+        // ================================================
+        // Instantiate
         internal static T Instantiate<T>(T original, bool setPose, Vector3 pos, Quaternion rot) where T : Object
         {
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
+            GameObject src;
+            if (original is GameObject) src = original as GameObject;
+            else src = (original as Component).gameObject;
 
-            var map = new Dictionary<Object, Object>();
-            var made = new List<GameObject>();
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            List<GameObject> made = new List<GameObject>();
             GameObject root = CopyTree(src, null, map, made);
             foreach (KeyValuePair<Object, Object> kv in map)
-                if (kv.Key is Component sc) CopyFields(sc, kv.Value, map);
+                if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map);
             root._name = src._name + "(Clone)";
 
             root.transform._localPosition = setPose ? pos : src.transform.position;
@@ -300,13 +359,13 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Transform parentCopy, Dictionary<Object, Object> map, List<GameObject> made)
         {
-            var go = new GameObject(src._name, false) { _tag = src._tag, _active = src._active };
+            GameObject go = new GameObject(src._name, false) { _tag = src._tag, _active = src._active };
             made.Add(go);
             map[src] = go;
             Transform st = src.transform, t = go.transform;
             if (st.GetType() != typeof(Transform))
             {
-                var n = (Transform)Activator.CreateInstance(st.GetType(), true);
+                Transform n = (Transform)Activator.CreateInstance(st.GetType(), true);
                 t.ReplaceWith(n);
                 t = n;
             }
@@ -315,7 +374,7 @@ namespace UnityEngine
             foreach (Component c in src._components)
             {
                 if (c is Transform || c._destroyed) continue;
-                var copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 go.Attach(copy);
                 map[c] = copy;
             }
@@ -337,19 +396,24 @@ namespace UnityEngine
 
         static object CopyValue(object v, Dictionary<Object, Object> map)
         {
-            switch (v)
+            if (v is Object)
             {
-                case Object o: return map.TryGetValue(o, out Object c) ? c : o;
-                case Array a:
-                    Array na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                    for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);
-                    return na;
+                Object copy;
+                if (map.TryGetValue((Object)v, out copy)) return copy;
+                return v;
+            }
+            if (v is Array)
+            {
+                Array a = (Array)v;
+                Array na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);
+                return na;
             }
             return v;
         }
 
 #pragma warning disable SYSLIB0050 // [NonSerialized] is how Unity scripts mark a field that is not copied
-        static bool NotSerialized(FieldInfo f) => (f.Attributes & FieldAttributes.NotSerialized) != 0;
+        static bool NotSerialized(FieldInfo f) { return (f.Attributes & FieldAttributes.NotSerialized) != 0; }
 #pragma warning restore SYSLIB0050
 
         /// <summary>What Unity's serialization puts in a null public field of a script: an empty string or array.</summary>
@@ -364,28 +428,35 @@ namespace UnityEngine
                 }
         }
 
-        // ---------------------------------------------------------------- prefabs
+        // ================================================
+        // prefabs
         internal static GameObject MakePrefab(GameObject root)
         {
             Transform t = root.transform;
-            t._parent?._children.Remove(t);
+            if (t._parent != null) t._parent._children.Remove(t);
             t._parent = null;
             t.MarkDirty();
-            var all = new List<GameObject>();
+            List<GameObject> all = new List<GameObject>();
             CollectTree(root, all);
             foreach (GameObject g in all)
             {
                 g._prefab = true;
                 foreach (Component c in g._components)
-                    if (c is MonoBehaviour b) StopCoroutines(b);
+                    if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c);
             }
-            _objects.RemoveAll(g => g._prefab);
-            _behaviours.RemoveAll(b => b._go._prefab);
-            Physics._colliders.RemoveAll(c => c._go._prefab);
+            for (int i = _objects.Count - 1; i >= 0; i--)
+                if (_objects[i]._prefab) _objects.RemoveAt(i);
+            for (int i = _behaviours.Count - 1; i >= 0; i--)
+                if (_behaviours[i]._go._prefab) _behaviours.RemoveAt(i);
+            for (int i = Physics._colliders.Count - 1; i >= 0; i--)
+                if (Physics._colliders[i]._go._prefab) Physics._colliders.RemoveAt(i);
             return root;
         }
 
-        // ---------------------------------------------------------------- frame and scenes
+        // ================================================
+        // frame and scenes
+        enum Phase { FixedUpdate, Update, LateUpdate }
+
         internal static void Frame()
         {
             _inFrame = true;
@@ -394,12 +465,12 @@ namespace UnityEngine
             try
             {
                 RunStarts();
-                RunPhase(m => m.FixedUpdate);
-                RunPhase(m => m.Update);
+                RunPhase(Phase.FixedUpdate);
+                RunPhase(Phase.Update);
                 RunCoroutines();
                 RunInvokes();
                 Physics.Step();
-                RunPhase(m => m.LateUpdate);
+                RunPhase(Phase.LateUpdate);
                 ProcessDestroys();
             }
             finally
@@ -431,18 +502,21 @@ namespace UnityEngine
             }
         }
 
-        static void RunPhase(Func<Messages, MethodInfo> pick)
+        static void RunPhase(Phase phase)
         {
             foreach (MonoBehaviour b in _behaviours.ToArray())
             {
-                MethodInfo m = pick(b._msgs);
+                MethodInfo m;
+                if (phase == Phase.FixedUpdate) m = b._msgs.FixedUpdate;
+                else if (phase == Phase.Update) m = b._msgs.Update;
+                else m = b._msgs.LateUpdate;
                 if (m != null && b._started && b._onEnabled && !b._destroyed) Invoke(b, m);
             }
         }
 
         internal static AsyncOperation LoadScene(string name)
         {
-            var op = new AsyncOperation();
+            AsyncOperation op = new AsyncOperation();
             _pendingOps.Add(op);
             if (_inFrame) _pendingScene = name;
             else LoadNow(name);
@@ -451,7 +525,9 @@ namespace UnityEngine
 
         static void LoadNow(string name)
         {
-            var gone = _objects.FindAll(g => !g._destroyed && !g.transform.root.gameObject._kept);
+            List<GameObject> gone = new List<GameObject>();
+            foreach (GameObject g in _objects)
+                if (!g._destroyed && !g.transform.root.gameObject._kept) gone.Add(g);
             foreach (GameObject g in gone) Kill(g);
             foreach (GameObject g in gone)
             {
@@ -459,9 +535,12 @@ namespace UnityEngine
                 if (t._parent != null && !t._parent._go._destroyed) t._parent._children.Remove(t);
             }
             Compact();
-            _invokes.RemoveAll(e => e.owner._destroyed);
-            _coroutines.RemoveAll(c => c._done || c._owner._destroyed);
-            _destroyQueue.RemoveAll(d => !Object.Alive(d.obj));
+            for (int i = _invokes.Count - 1; i >= 0; i--)
+                if (_invokes[i].owner._destroyed) _invokes.RemoveAt(i);
+            for (int i = _coroutines.Count - 1; i >= 0; i--)
+                if (_coroutines[i]._done || _coroutines[i]._owner._destroyed) _coroutines.RemoveAt(i);
+            for (int i = _destroyQueue.Count - 1; i >= 0; i--)
+                if (!Object.Alive(_destroyQueue[i].obj)) _destroyQueue.RemoveAt(i);
 
             _building = true;
             try { _builders[name](); }
@@ -472,6 +551,6 @@ namespace UnityEngine
             if (!_inFrame) ProcessDestroys();
         }
 
-        internal static IEnumerable<MonoBehaviour> Behaviours => _behaviours;
+        internal static IEnumerable<MonoBehaviour> Behaviours { get { return _behaviours; } }
     }
 }

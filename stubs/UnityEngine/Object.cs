@@ -14,35 +14,45 @@ namespace UnityEngine
         [NonSerialized] internal bool _destroyed;
         [NonSerialized] internal string _name = "";
 
-        public string name { get => GetName(); set => SetName(value); }
-        internal virtual string GetName() => _name;
-        internal virtual void SetName(string value) => _name = value;
-        public int GetInstanceID() => _id;
-        public override string ToString() => name + " (" + GetType().FullName + ")";
+        public string name { get { return GetName(); } set { SetName(value); } }
+        internal virtual string GetName() { return _name; }
+        internal virtual void SetName(string value) { _name = value; }
+        public int GetInstanceID() { return _id; }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        internal static bool Alive(Object o) => (object)o != null && !o._destroyed;
-        public static implicit operator bool(Object o) => Alive(o);
+        internal static bool Alive(Object o) { return (object)o != null && !o._destroyed; }
+        public static implicit operator bool(Object o) { return Alive(o); }
         public static bool operator ==(Object a, Object b)
         {
             if ((object)a == null) return !Alive(b);
             if ((object)b == null) return !Alive(a);
             return ReferenceEquals(a, b);
         }
-        public static bool operator !=(Object a, Object b) => !(a == b);
-        public override bool Equals(object o) => o is Object u ? this == u : o == null && !Alive(this);
-        public override int GetHashCode() => _id;
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public override bool Equals(object o)
+        {
+            if (o is Object) return this == (Object)o;
+            return o == null && !Alive(this);
+        }
+        public override int GetHashCode() { return _id; }
 
         /// <summary>Copies the object's whole hierarchy into the loaded scene (at the original's world pose), named name + "(Clone)".</summary>
-        public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, false, default, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Engine.Instantiate(original, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return Engine.Instantiate(original, false, default(Vector3), default(Quaternion));
+        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return Engine.Instantiate(original, true, position, rotation);
+        }
 
         /// <summary>Destroys the object (a GameObject with its children, or one component) at the end of the frame, or after t seconds.</summary>
-        public static void Destroy(Object obj, float t = 0f) => Engine.QueueDestroy(obj, t);
+        public static void Destroy(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
         /// <summary>Keeps the object's root GameObject (and so its whole hierarchy) when a scene loads.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            GameObject go = target as GameObject;
+            if (go == null && target is Component) go = ((Component)target).gameObject;
             if (go != null) go.transform.root.gameObject._kept = true;
         }
     }
@@ -60,11 +70,11 @@ namespace UnityEngine
             if (joinScene) Engine.Register(this);
         }
 
-        public GameObject gameObject => this;
-        public Transform transform => (Transform)_components[0];
-        public string tag { get => _tag; set => _tag = value; }
-        public bool CompareTag(string tag) => _tag == tag;
-        public bool activeSelf => _active;
+        public GameObject gameObject { get { return this; } }
+        public Transform transform { get { return (Transform)_components[0]; } }
+        public string tag { get { return _tag; } set { _tag = value; } }
+        public bool CompareTag(string tag) { return _tag == tag; }
+        public bool activeSelf { get { return _active; } }
         public bool activeInHierarchy
         {
             get
@@ -89,17 +99,17 @@ namespace UnityEngine
             _components.Add(c);
         }
 
-        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
             if (typeof(Transform).IsAssignableFrom(type))
             {
                 if (type.IsInstanceOfType(transform)) return transform;
-                var rt = (Transform)Activator.CreateInstance(type, true);
+                Transform rt = (Transform)Activator.CreateInstance(type, true);
                 transform.ReplaceWith(rt);
                 return rt;
             }
-            var c = (Component)Activator.CreateInstance(type, true);
+            Component c = (Component)Activator.CreateInstance(type, true);
             Engine.FillSerializedDefaults(c);
             Attach(c);
             Engine.Added(c);
@@ -107,7 +117,7 @@ namespace UnityEngine
             return c;
         }
 
-        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type)
         {
             foreach (Component c in _components)
@@ -119,13 +129,13 @@ namespace UnityEngine
     public class Component : Object
     {
         [NonSerialized] internal GameObject _go;
-        public GameObject gameObject => _go;
-        public Transform transform => _go.transform;
-        public string tag => _go.tag;
-        internal override string GetName() => _go._name;
-        internal override void SetName(string value) => _go._name = value;
-        public bool CompareTag(string tag) => _go._tag == tag;
-        public T GetComponent<T>() => _go.GetComponent<T>();
+        public GameObject gameObject { get { return _go; } }
+        public Transform transform { get { return _go.transform; } }
+        public string tag { get { return _go.tag; } }
+        internal override string GetName() { return _go._name; }
+        internal override void SetName(string value) { _go._name = value; }
+        public bool CompareTag(string tag) { return _go._tag == tag; }
+        public T GetComponent<T>() { return _go.GetComponent<T>(); }
     }
 
     public class Behaviour : Component
@@ -133,7 +143,7 @@ namespace UnityEngine
         internal bool _enabled = true;
         public bool enabled
         {
-            get => _enabled;
+            get { return _enabled; }
             set
             {
                 if (_enabled == value) return;
@@ -141,7 +151,7 @@ namespace UnityEngine
                 if (this is MonoBehaviour) Engine.RefreshSelf(_go);
             }
         }
-        public bool isActiveAndEnabled => _enabled && _go.activeInHierarchy;
+        public bool isActiveAndEnabled { get { return _enabled && _go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -161,8 +171,8 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the method by name after time seconds of scaled time (also while disabled or inactive).</summary>
-        public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.AddInvoke(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
     }
 
     public class YieldInstruction { }

@@ -13,13 +13,22 @@ namespace UnityEngine
     public static class Player
     {
         /// <summary>Registers the builder that SceneManager.LoadScene(name) runs.</summary>
-        public static void RegisterScene(string name, Action build) => Engine._builders[name] = build;
+        public static void RegisterScene(string name, Action build) { Engine._builders[name] = build; }
         /// <summary>Runs one frame: time, Start, FixedUpdate, Update, coroutines, Invoke, physics, LateUpdate, Destroy, a pending scene load.</summary>
-        public static void Frame() => Engine.Frame();
+        public static void Frame() { Engine.Frame(); }
         /// <summary>Takes root and its children out of every scene; Instantiate copies it back in.</summary>
-        public static GameObject MakePrefab(GameObject root) => Engine.MakePrefab(root);
+        public static GameObject MakePrefab(GameObject root) { return Engine.MakePrefab(root); }
         /// <summary>Every live scene object (kept ones too), in creation order.</summary>
-        public static IEnumerable<GameObject> Objects => Engine._objects.FindAll(g => !g._destroyed);
+        public static IEnumerable<GameObject> Objects
+        {
+            get
+            {
+                List<GameObject> live = new List<GameObject>();
+                foreach (GameObject g in Engine._objects)
+                    if (!g._destroyed) live.Add(g);
+                return live;
+            }
+        }
         /// <summary>Set by Quit, after OnApplicationQuit was sent and PlayerPrefs saved.</summary>
         public static bool QuitRequested { get; internal set; }
         /// <summary>The player closes: sends OnApplicationQuit to every behaviour, saves PlayerPrefs and sets QuitRequested.</summary>
@@ -42,13 +51,13 @@ namespace UnityEngine
             deltaTime = _timeScale / 60f;
             _time += deltaTime;
         }
-        public static float time => (float)_time;
+        public static float time { get { return (float)_time; } }
         public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale
         {
-            get => _timeScale;
-            set => _timeScale = value;
+            get { return _timeScale; }
+            set { _timeScale = value; }
         }
     }
 
@@ -74,9 +83,9 @@ namespace UnityEngine
         static Touch[] _touches = new Touch[0];
 
         /// <summary>Host: GetKeyDown(key) is true during the next frame.</summary>
-        public static void PressKey(KeyCode key) => _nextKeys.Add(key);
+        public static void PressKey(KeyCode key) { _nextKeys.Add(key); }
         /// <summary>Host: appends one frame's touches; each Frame() takes one entry (or none).</summary>
-        public static void QueueTouches(params Touch[] touches) => _touchQueue.Enqueue((Touch[])touches.Clone());
+        public static void QueueTouches(params Touch[] touches) { _touchQueue.Enqueue((Touch[])touches.Clone()); }
 
         internal static void BeginFrame()
         {
@@ -91,10 +100,10 @@ namespace UnityEngine
             _touches = new Touch[0];
         }
 
-        public static bool GetKeyDown(KeyCode key) => _keys.Contains(key);
-        public static int touchCount => _touches.Length;
-        public static Touch GetTouch(int index) => _touches[index];
-        public static Touch[] touches => (Touch[])_touches.Clone();
+        public static bool GetKeyDown(KeyCode key) { return _keys.Contains(key); }
+        public static int touchCount { get { return _touches.Length; } }
+        public static Touch GetTouch(int index) { return _touches[index]; }
+        public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
     }
 
     public sealed class AsyncOperation : YieldInstruction
@@ -108,10 +117,13 @@ namespace UnityEngine
 
     public static class Application
     {
+        static RuntimePlatform _platform = RuntimePlatform.LinuxPlayer;
+        static int _targetFrameRate = -1;
+
         /// <summary>A desktop player unless the host sets another.</summary>
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-        public static int targetFrameRate { get; set; } = -1;
-        public static void OpenURL(string url) => Debug.Print("OpenURL: " + url);
+        public static RuntimePlatform platform { get { return _platform; } set { _platform = value; } }
+        public static int targetFrameRate { get { return _targetFrameRate; } set { _targetFrameRate = value; } }
+        public static void OpenURL(string url) { Debug.Print("OpenURL: " + url); }
         /// <summary>The game quits: prints a line, then the player closes.</summary>
         public static void Quit()
         {
@@ -122,15 +134,15 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width => 1280;
-        public static int height => 720;
+        public static int width { get { return 1280; } }
+        public static int height { get { return 720; } }
     }
 
     public static class SystemInfo
     {
-        public static string operatingSystem => RuntimeInformation.OSDescription;
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-        public static int graphicsMemorySize => 0;
+        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+        public static int graphicsMemorySize { get { return 0; } }
     }
 
     /// <summary>Kept in memory; the file (PLAYERPREFS_FILE, default ~/.rhinbo-playerprefs) is read at first use, written by Save.</summary>
@@ -160,8 +172,10 @@ namespace UnityEngine
                         string[] p = line.Split('\t');
                         if (p.Length != 3) continue;
                         string key = Unescape(p[1]), v = Unescape(p[2]);
-                        if (p[0] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) _values[key] = i;
-                        else if (p[0] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) _values[key] = f;
+                        int i;
+                        float f;
+                        if (p[0] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) _values[key] = i;
+                        else if (p[0] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) _values[key] = f;
                         else if (p[0] == "s") _values[key] = v;
                     }
                 return _values;
@@ -169,10 +183,13 @@ namespace UnityEngine
         }
 
         // One entry a line: type (i, f, s), key and value, tab-separated, with \\, \t, \n and \r escaped.
-        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
+        static string Escape(string s)
+        {
+            return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
+        }
         static string Unescape(string s)
         {
-            var sb = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
             for (int i = 0; i < s.Length; i++)
             {
                 if (s[i] != '\\' || i + 1 == s.Length) { sb.Append(s[i]); continue; }
@@ -184,11 +201,13 @@ namespace UnityEngine
 
         public static void Save()
         {
-            var sb = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, object> kv in Values)
             {
                 string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                string v;
+                if (kv.Value is float) v = ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture);
+                else v = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(Escape(kv.Key)).Append('\t').Append(Escape(v)).Append('\n');
             }
             string dir = Path.GetDirectoryName(Path.GetFullPath(FilePath));
@@ -196,12 +215,34 @@ namespace UnityEngine
             File.WriteAllText(FilePath, sb.ToString());
         }
 
-        public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
-        public static void SetString(string key, string value) => Values[key] = value ?? "";
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static void SetInt(string key, int value) { Values[key] = value; }
+        public static void SetFloat(string key, float value) { Values[key] = value; }
+        public static void SetString(string key, string value)
+        {
+            if (value == null) value = "";
+            Values[key] = value;
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            object v;
+            if (Values.TryGetValue(key, out v) && v is int) return (int)v;
+            return defaultValue;
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            object v;
+            if (Values.TryGetValue(key, out v) && v is float) return (float)v;
+            return defaultValue;
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            object v;
+            if (Values.TryGetValue(key, out v) && v is string) return (string)v;
+            return defaultValue;
+        }
     }
 
     /// <summary>Each call prints one line to standard output.</summary>
@@ -212,12 +253,21 @@ namespace UnityEngine
             Console.Out.WriteLine(line.Replace("\r", "").Replace("\n", " | "));
             Console.Out.Flush();
         }
-        public static void Log(object message) => Print(message?.ToString() ?? "Null");
-        public static void LogError(object message) => Print("Error: " + (message?.ToString() ?? "Null"));
+        // The message's text, "Null" for none.
+        static string TextOf(object message)
+        {
+            if (message == null) return "Null";
+            string text = message.ToString();
+            if (text == null) return "Null";
+            return text;
+        }
+
+        public static void Log(object message) { Print(TextOf(message)); }
+        public static void LogError(object message) { Print("Error: " + TextOf(message)); }
         /// <summary>One line: the exception and its stack, without the frames of the reflection call that ran the script.</summary>
         public static void LogException(Exception e)
         {
-            var lines = new List<string>();
+            List<string> lines = new List<string>();
             foreach (string l in e.ToString().Replace("\r", "").Split('\n'))
                 if (!l.Contains("System.Reflection.") && !l.Contains("UnityEngine.Engine.")) lines.Add(l.Trim());
             Print("Exception: " + string.Join("\n", lines));
@@ -230,8 +280,8 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         /// <summary>During a frame the load happens at the end of it; outside a frame at once.</summary>
-        public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.LoadScene(sceneName);
+        public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return Engine.LoadScene(sceneName); }
     }
 }
 
@@ -244,7 +294,7 @@ namespace UnityEngine.Analytics
         /// <summary>Prints one line: the event's name and its values.</summary>
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
         {
-            var sb = new StringBuilder("Analytics: " + customEventName);
+            StringBuilder sb = new StringBuilder("Analytics: " + customEventName);
             if (eventData != null)
                 foreach (KeyValuePair<string, object> kv in eventData)
                     sb.Append(' ').Append(kv.Key).Append('=').Append(Convert.ToString(kv.Value, CultureInfo.InvariantCulture));
