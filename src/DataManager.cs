@@ -378,7 +378,7 @@ public class DataManager
 		if ( Application.platform == RuntimePlatform.IPhonePlayer )
 		{
 			string version = SystemInfo.operatingSystem.Replace("iPhone OS ",string.Empty);
-			float.TryParse(version.Substring(0,1), out versionOut);
+			float.TryParse(version.Split('.')[0], out versionOut);
 		}
 		return versionOut;
 	}

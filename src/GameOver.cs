@@ -72,7 +72,7 @@ public class GameOver : MonoBehaviour {
 
 
         if(_steps > _currentScore){
-            _steps = _currentScore;
+            _steps = Mathf.Max(_currentScore, 1);
         }
 
         float additions = (float) _currentScore /(float)_steps;
@@ -111,6 +111,7 @@ public class GameOver : MonoBehaviour {
 
         if(SessionManager.current.BestScore < _currentScore){
             SessionManager.current.BestScore=_currentScore;
+            NewBest.SetActive(true);
         }
 
         Score.text = Mathf.FloorToInt(_score).ToString();

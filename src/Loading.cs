@@ -132,9 +132,9 @@ public class Loading : MonoBehaviour {
 					yield return null;
 			}
 			_skipIntro=false;
-			TapToSkip.SetActive(false);
-			Intro.SetActive(false);
 		}
+		TapToSkip.SetActive(false);
+		Intro.SetActive(false);
 
 
 

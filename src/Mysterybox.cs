@@ -17,6 +17,7 @@ public class Mysterybox : MonoBehaviour {
 	public GameObject KeycardIcon;
 	public Text PrizeText;
 	public GameObject RateWindow;
+	private GameObject[] _prizes = new GameObject[3];
 
 	private void OnEnable(){
 		KeycardCount.text = "x " + SessionManager.current.KeyCards.ToString();
@@ -27,8 +28,21 @@ public class Mysterybox : MonoBehaviour {
 		PrizeText.text=string.Empty;
 		for(int i = 0 ; i <Sparkles.Length;i++){
 			Sparkles[i].SetActive(true);
+			RevealEffects[i].SetActive(false);
+			MysteryBoxes[i].GetComponent<Collider>().enabled=true;
+			if(_prizes[i]!=null){
+				Destroy(_prizes[i]);
+			}
 		}
 
+	}
+
+	// a box closed while it opens gives its keycard back, no prize was won
+	private void OnDisable(){
+		if(isBoxOpenning){
+			isBoxOpenning=false;
+			SessionManager.current.KeyCards++;
+		}
 	}
 
 	private void Update(){
@@ -189,6 +203,7 @@ public class Mysterybox : MonoBehaviour {
 		prize.name=_prizePrefab.name;
 		prize.transform.parent = box.transform;
 		prize.transform.localScale = Vector3.one * 0.1f;
+		_prizes[_boxNumber]=prize;
 		for(int i = 0 ; i <11;i++){
 			prize.transform.localScale +=Vector3.one * 0.1f;
 			yield return null;

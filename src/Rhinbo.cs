@@ -10,6 +10,8 @@ public class Rhinbo : MonoBehaviour
 	#region Private Properties
 
 	private CharacterController _characterController;
+	private float _standingHeight;
+	private Vector3 _standingCenter;
 	private Animator _animator;
 	#endregion
 
@@ -93,6 +95,8 @@ public class Rhinbo : MonoBehaviour
 
 		//Cacheing
 		_characterController = GetComponent<CharacterController>();
+		_standingHeight = _characterController.height;
+		_standingCenter = _characterController.center;
 		_animator = GetComponent<Animator>();
 
 		_lastPosition = myTransform.position;
@@ -1039,8 +1043,8 @@ public class Rhinbo : MonoBehaviour
 	}
 
 	private IEnumerator _doSlide() {
-		float __height = _characterController.height;
-		Vector3 __center = _characterController.center;
+		float __height = _standingHeight;
+		Vector3 __center = _standingCenter;
 
 		_characterController.height = 2.0F;
 		_characterController.center = new Vector3(0, 1.0F, 0);

@@ -85,6 +85,7 @@ public class RhinboSensor : MonoBehaviour
 				else
 				{
 					colliders.RemoveAt(i);
+					i--;
 				}
 			}
 		}
@@ -148,6 +149,7 @@ public class RhinboSensor : MonoBehaviour
 			{
 				// probably disabled object:
 				colliders.RemoveAt(i);
+				i--;
 			}
 		}
 

@@ -774,6 +774,7 @@ public class UIManager : MonoBehaviour
             if (SessionManager.current.KeyCards > 0)
             {
                 ShowMysteryBox();
+                return;
             }
             else
             {
@@ -1004,7 +1005,7 @@ public class UIManager : MonoBehaviour
             }
         }
 
-        if (GameScreen == GameScreens.Menu && SettingsWindow.activeSelf == true)
+        if ((GameScreen == GameScreens.Menu || GameScreen == GameScreens.GameOver) && SettingsWindow.activeSelf == true)
         {
             CloseSettingsWindow();
             return;

@@ -12,6 +12,7 @@ public class LoadingTests
 		Assert.Contains("GameScreen: Menu", first);
 
 		string second = host.Run("wait 4; show");
-		Assert.Contains("IntroImage1 at (1300.0, 0.0)", second);
+		Assert.Contains("Screen: Poster | LoadingObj", second);
+		Assert.DoesNotContain("Intro", second);
 	}
 }

@@ -158,6 +158,32 @@ public class MenuTests
 		Assert.StartsWith("Menu\nButtons: TapToPlayText", shows[3]);
 	}
 
+	// Job 16 rules: a box shown again is closed and can be opened again; a box closed while it opens gives the
+	// keycard back, and the next box opens.
+	[Fact]
+	public void BoxesShownAgainOpenAgainAndAClosedOpeningGivesTheKeycardBack()
+	{
+		string output = new Host().Run("set SessionManager.current.KeyCards 2; " + Menu + "; click UIManager.OnKeycardButtonClick; tap 320 360; wait 2; "
+			+ "click UIManager.OnForwardButtonPressed; click UIManager.OnKeycardButtonClick; get Mysterybox.RevealEffects; tap 320 360; wait 0.5; "
+			+ "get SessionManager.current.KeyCards; click UIManager.OnForwardButtonPressed; get SessionManager.current.KeyCards; "
+			+ "click UIManager.OnKeycardButtonClick; tap 640 360; wait 2; show");
+		Assert.Contains("[RevealEffect (inactive), RevealEffect (inactive), RevealEffect (inactive)]\n0\n1\n", output);
+		Assert.Contains("Window MysteryBoxes: Keycards=x 0 | Prize=You got ", output);
+	}
+
+	// Job 16 rule: with a keycard left, forward from the game-over missions window shows the mystery box again.
+	[Fact]
+	public void ForwardFromTheGameOverMissionsShowsTheMysteryBoxWhileKeycardsRemain()
+	{
+		// a run that completes "Score 300 Points in one run", with the keycard left unused
+		string output = new Host().Run("set SessionManager.current.KeyCards 1; " + Menu + "; tap; wait 0.6; key Up; wait 1.5; key Up; wait 5.9; "
+			+ "key Up; wait 1.9; key Down; wait 3.3; click SaveMe.OnSkipClick; click UIManager.OnForwardButtonPressed; show; "
+			+ "click UIManager.OnForwardButtonPressed; show");
+		string[] shows = output.Split("GameScreen: ");
+		Assert.StartsWith("GameOverMissions\n", shows[1]);
+		Assert.StartsWith("MysteryBox\nWindow MysteryBoxes: Keycards=x 1 |", shows[2]);
+	}
+
 	// Job 20: after long play with a new best the rate window comes, once a session when declined;
 	// rate opens the store page, and after that the window never comes again.
 	[Fact]

@@ -64,7 +64,7 @@ public class ProgressTests
 		Assert.Equal("1234\n", host.Run("get SessionManager.current.Coins"));
 	}
 
-	// Issue 9: the first run's score becomes the best with no "new best"; a higher later run shows
+	// Issue 9: the first run's score becomes the best with "new best"; a higher later run shows
 	// "new best" and raises it; a lower one leaves it; it is kept after a restart.
 	[Fact]
 	public void BestScoreIsKeptFromTheFirstRunAndRaisedByAHigherOne()
@@ -76,7 +76,7 @@ public class ProgressTests
 		int[] scores = overs.Select(over => int.Parse(over.Substring(0, over.IndexOf(' ')))).ToArray();
 		Assert.Equal(3, scores.Length);
 		Assert.True(scores[1] > scores[0] && scores[2] < scores[1], output);
-		Assert.Contains("GameOverWindow: Score=" + scores[0] + " | Best=Best: " + scores[0] + " | Coins=", overs[0]);
+		Assert.Contains("GameOverWindow: Score=" + scores[0] + " | Best=Best: " + scores[0] + " | NewBest=New best! | Coins=", overs[0]);
 		Assert.Contains("GameOverWindow: Score=" + scores[1] + " | Best=Best: " + scores[1] + " | NewBest=New best! |", overs[1]);
 		Assert.Contains("GameOverWindow: Score=" + scores[2] + " | Best=Best: " + scores[1] + " | Coins=", overs[2]);
 		Assert.Equal(scores[1] + "\n", host.Run("get SessionManager.current.BestScore"));

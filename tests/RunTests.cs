@@ -44,13 +44,15 @@ public class RunTests
 		Assert.Contains("\n61\n0.12\n", o);
 	}
 
-	// Job 3: jump rises and lands, dodge, slide, charge, the Jump and Slide mission counts; a turn at a junction.
+	// Job 3: jump rises and lands, dodge, slide, charge, the Jump and Slide mission counts; a turn at a junction;
+	// a slide cut short by a jump leaves the next slide standing up again.
 	[Fact]
 	public void KeysJumpDodgeSlideChargeAndTurnAtAJunction()
 	{
 		string o = new Host().Run(Start + "tap; wait 1; key Up; wait 0.3; show; wait 1.5; show; click MissionManager.current.GetTaskPercent 1; "
 			+ "key Left; wait 0.5; show; key Right; wait 0.5; click MissionManager.current.LevelUpMissionSet; key Down; show; "
-			+ "click MissionManager.current.GetTaskPercent 1; wait 0.8; key A; show");
+			+ "click MissionManager.current.GetTaskPercent 1; wait 0.8; key A; show; "
+			+ "wait 0.5; key Down; wait 0.1; key Up; wait 0.1; key Down; wait 0.2; key Down; wait 1.5; get CharacterController.height");
 		Assert.Matches(@"pos \(0\.0, [3-6]\.\d, -44\d\.\d\) .* running jumping", o);
 		Assert.Matches(@"pos \(0\.0, 0\.0, -39\d\.\d\) .* running\n", o);
 		Assert.Contains("=> 5\n", o); // 1 of 20 jumps
@@ -58,6 +60,7 @@ public class RunTests
 		Assert.Matches(@"lane 0 speed \S+ running sliding\n", o);
 		Assert.Contains("=> 6.667\n", o); // 1 of 15 slides
 		Assert.Contains("running charging", o);
+		Assert.EndsWith("\n3\n", o); // slide, jump, drop and slide again within a slide: full height after
 
 		o = OnTrackLR("set Rhinbo.current.transform.position 0,0,1485; wait 0.3; key Left; wait 0.3; get Rhinbo.current.transform.rotation.eulerAngles; show");
 		Assert.Contains("(0.0, 270.0, 0.0)", o);

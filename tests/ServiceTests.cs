@@ -76,7 +76,7 @@ public class ServiceTests
 		Assert.EndsWith("\nQuit\n", s[8]); // Escape on the menu quits the game
 	}
 
-	// Job 19: sound and music off, their icons and volumes, kept across a restart; music on again.
+	// Job 19: sound and music off, their icons and volumes, kept across a restart; music on again; Back closes them on game over.
 	[Fact]
 	public void SoundAndMusicTurnOffAndStayOffAfterARestart()
 	{
@@ -92,6 +92,11 @@ public class ServiceTests
 		Assert.Contains("[SoundButton:SoundOff] | [MusicButton:MusicOff]", second);
 		Assert.Contains("[SoundButton:SoundOff] | [MusicButton:MusicOn]", second);
 		Assert.EndsWith("\n0\n100\n", second);
+
+		// settings opened on game over close with Back
+		string over = host.Run(MenuTests.Death + "; " + MenuTests.GameOver + "; click UIManager.ShowSettingsWindow; click UIManager.OnBackButtonPressed; show");
+		Assert.DoesNotContain("SettingsWindow", over);
+		Assert.Contains("Buttons: ShopButton RetryButton HomeButton", over);
 	}
 
 	// Job 21: two level-ups (the first reports no achievement, the second achievement 0), connect on game over, and
