@@ -72,7 +72,7 @@ public class GameOver : MonoBehaviour {
 
 
         if(_steps > _currentScore){
-            _steps = Mathf.Max(_currentScore, 1);
+            _steps = Mathf.Clamp(_currentScore, 1, _steps);
         }
 
         float additions = (float) _currentScore /(float)_steps;
