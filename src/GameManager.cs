@@ -40,7 +40,7 @@ public class GameManager : MonoBehaviour
 			_prefab = TutorialTrack;
 		}
 
-		GameObject _track = (GameObject)Instantiate(_prefab,Vector3.zero,Quaternion.identity);
+		GameObject _track = Instantiate(_prefab,Vector3.zero,Quaternion.identity);
 		_track.name = _prefab.name;
 		AddTrack(_track,null,string.Empty);
 		_currentTrack = _track;
@@ -171,7 +171,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		GameObject _prefab = Tracks[Random.Range(0,Tracks.Length)];
-		GameObject _track = (GameObject)Instantiate(_prefab,_position,_rotation);
+		GameObject _track = Instantiate(_prefab,_position,_rotation);
 		_track.name = _prefab.name;
 		AddTrack(_track,track,spawnTag);
 	}

@@ -75,7 +75,7 @@ public class GameOver : MonoBehaviour {
             _steps = Mathf.Clamp(_currentScore, 1, _steps);
         }
 
-        float additions = (float) _currentScore /(float)_steps;
+        float additions = _currentScore / _steps;
 
         SoundManager.current.PlayScore(true);
 

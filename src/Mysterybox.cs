@@ -199,7 +199,7 @@ public class Mysterybox : MonoBehaviour {
 
 		yield return new WaitForSeconds(1.2f);
 		GameObject _prizePrefab = GetPrefabByName(_prize);
-			GameObject prize = (GameObject)Instantiate(_prizePrefab , box.transform.position + Vector3.up * 2.5f + Vector3.forward * -2 , Quaternion.identity);
+			GameObject prize = Instantiate(_prizePrefab , box.transform.position + Vector3.up * 2.5f + Vector3.forward * -2 , Quaternion.identity);
 		prize.name=_prizePrefab.name;
 		prize.transform.parent = box.transform;
 		prize.transform.localScale = Vector3.one * 0.1f;

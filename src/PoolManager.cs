@@ -57,7 +57,7 @@ public class PoolManager : MonoBehaviour
 			}
 		}
 
-		GameObject _copy = (GameObject)Instantiate(prefab);
+		GameObject _copy = Instantiate(prefab);
 		_copy.name = prefab.name;
 		_copy.SetActive(false);
 		pool.Add(_copy);
