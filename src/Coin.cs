@@ -42,9 +42,7 @@ public class Coin : MonoBehaviour
 
 		for ( int i=0;i<duration;i++)
 		{
-			Vector3 _pos = myTransform.position;
-
-			_pos = Vector3.Lerp(myTransform.position,_rhinboTransform.position,
+			Vector3 _pos = Vector3.Lerp(myTransform.position,_rhinboTransform.position,
 			                                        Time.deltaTime*(_magnetSpeed+i));
 
 			if ( _rhinboTransform.forward.z > 0f )

@@ -214,24 +214,20 @@ public class Missions : MonoBehaviour {
 				yield return null;
 			}
 			
-			RectTransform _t2 = ScoreMultiplierText.GetComponent<RectTransform>();
-			
 			SessionManager.current.ScoreMultiplayerLevel = MissionManager.current.GetCurrentLevel() + 1;
 			ScoreMultiplierText.text = "x" + UIManager.current.GetScoreMultiplayerLevel();
-			StartCoroutine(PulseText(_t2));
+			StartCoroutine(PulseText(ScoreMultiplierText.GetComponent<RectTransform>()));
 			
 			MissionManager.current.OnLevelUp();
 			SoundManager.current.PlayLevelUp();
 			
 			//increment prize text
 			PrizeText.text = "x" + (MissionManager.current.GetCurrentLevel() + 1);
-			RectTransform _t = PrizeText.GetComponent<RectTransform>();
-			StartCoroutine(PulseText(_t));
+			StartCoroutine(PulseText(PrizeText.GetComponent<RectTransform>()));
 			
 			//increment rank bar
 			RankTitle.text = "Level " + MissionManager.current.GetCurrentLevel() + " : " +MissionManager.current.GetCurrentTitle();
-			RectTransform _t3 = RankTitle.GetComponent<RectTransform>();
-			StartCoroutine(PulseText(_t3));
+			StartCoroutine(PulseText(RankTitle.GetComponent<RectTransform>()));
 			
 			while(RankBarPercent > 0){
 				RankBarPercent = Mathf.Clamp(Mathf.FloorToInt(RankBarPercent - 2), 0, 100);

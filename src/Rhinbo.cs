@@ -1043,16 +1043,13 @@ public class Rhinbo : MonoBehaviour
 	}
 
 	private IEnumerator _doSlide() {
-		float __height = _standingHeight;
-		Vector3 __center = _standingCenter;
-
 		_characterController.height = 2.0F;
 		_characterController.center = new Vector3(0, 1.0F, 0);
 		SlideEffect.SetActive(false);
 		SlideEffect.SetActive(true);
 		yield return new WaitForSeconds(0.7f);
-		_characterController.height = __height;
-		_characterController.center = __center;
+		_characterController.height = _standingHeight;
+		_characterController.center = _standingCenter;
 
 		_isSliding = false;
 		yield return null;

@@ -127,7 +127,7 @@ public class RhinboCamera : MonoBehaviour
 			                                        Time.deltaTime*10f);
 
 
-			myTransform.position = new Vector3(pos.x,pos.y,pos.z) +  new Vector3(y,0,y);
+			myTransform.position = pos + new Vector3(y,0,y);
 			
 			yield return null;
 		}

@@ -1114,7 +1114,6 @@ public class UIManager : MonoBehaviour
         StartCoroutine(_ShowTutorial(name));
     }
 
-    private static Leaderboards.ConnectionHandler tn;
     private IEnumerator _ShowTutorial(string name)
     {
         RectTransform arrowRect = Arrow.GetComponent<RectTransform>();

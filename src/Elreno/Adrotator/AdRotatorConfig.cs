@@ -350,8 +350,6 @@ namespace Elreno.Adrotator
 
 		private void ParseNewGame(string raw)
 		{
-			List<string> list = new List<string>();
-
 			// Tokens are space-separated; ngi-, ngl-, ngt- and ngc- carry base64 ASCII values.
 			string[] configs = raw.Split(" "[0]);
 			string new_game_icon = "";
