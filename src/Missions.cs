@@ -102,7 +102,7 @@ public class Missions : MonoBehaviour {
 			MissionTasks[a].text = MissionManager.current.GetTaskCaption(a);
 			MissionGoals[a].text = MissionManager.current.GetTaskDescription(a);
 			
-			float _yoffset = ((100 - _percentCompleted) * (MinBarWidth + 14))/100;
+			float _yoffset = ((100 - _percentCompleted) * (MinBarWidth - MaxBarWidth))/100;
 			MissionProgressBars[a].offsetMax = new Vector2(_yoffset + MaxBarWidth, -12);
 		}
 		

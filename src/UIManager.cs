@@ -1126,7 +1126,7 @@ public class UIManager : MonoBehaviour
         if (name == "Slide")
         {
             _direction = Vector2.down;
-            arrowRect.rotation = Quaternion.Euler(new Vector3(180, 0, 00));
+            arrowRect.rotation = Quaternion.Euler(new Vector3(180, 0, 0));
         }
         if (name == "Right")
         {
