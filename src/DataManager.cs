@@ -137,7 +137,7 @@ public class DataManager
 
 		// restore values:
 		int loadedLevel = 0;
-		int loadedLoadedIndex = 0;
+		int loadedMissionSetIndex = 0;
 		for ( int i=0;i<_items.Length;i++)
 		{
 			if ( _items[i].Length > 4 )
@@ -233,7 +233,7 @@ public class DataManager
 						
 					case "MissionSetIndex":
 					{
-						loadedLoadedIndex = StringToInt(keyvalue[1],0);
+						loadedMissionSetIndex = StringToInt(keyvalue[1],0);
 						break;
 					}
 
@@ -262,7 +262,7 @@ public class DataManager
 		if ( loadedLevel> MissionManager.current.CurrentLevel )
 		{
 			SetInt ("CurrentLevel",loadedLevel);
-			SetInt ("MissionSetIndex",loadedLoadedIndex);
+			SetInt ("MissionSetIndex",loadedMissionSetIndex);
 			MissionManager.current.Reload();
 		}
 
@@ -452,13 +452,13 @@ public class DataManager
 	}
 	
 	// ================================================
-	public static string GenerateUniqueId (int lenght)
+	public static string GenerateUniqueId (int length)
 	{
 		
 		string allowedChars = "123456789abcdefghijklmnopqrstuvwxyz";
 		string generateId = string.Empty;
 		
-		for ( int i=0;i<lenght;i++)
+		for ( int i=0;i<length;i++)
 		{
 			generateId += allowedChars.Substring(Random.Range(0,allowedChars.Length),1);
 		}

@@ -13,7 +13,7 @@ public class DistanceMeter : MonoBehaviour {
 	public Image Icon;
 
 	private int _targetScore;
-	private float yPositin;
+	private float yPosition;
 	private bool _isCountingDown=false;
 	private float visibleXPosition=-26;
 	private float hiddenXPosition=107;
@@ -26,8 +26,8 @@ public class DistanceMeter : MonoBehaviour {
 	void Awake(){
 		current=this;
 		myRect=GetComponent<RectTransform>();
-		yPositin = myRect.anchoredPosition.y;
-		myRect.anchoredPosition = new Vector2(hiddenXPosition , yPositin);
+		yPosition = myRect.anchoredPosition.y;
+		myRect.anchoredPosition = new Vector2(hiddenXPosition , yPosition);
 
 
 	}

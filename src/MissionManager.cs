@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 public class MissionManager{
-	private static MissionManager _curent;
+	private static MissionManager _current;
 
 	public float _currentLevelProgress;
 	private int _missionSetIndex;
@@ -12,12 +12,12 @@ public class MissionManager{
 	
 	public static MissionManager current{
 		get{
-			if(_curent == null){
-				_curent = new MissionManager();
-				_curent.init();
+			if(_current == null){
+				_current = new MissionManager();
+				_current.init();
 			}
 
-			return _curent;
+			return _current;
 		}
 	}
 	
@@ -319,7 +319,7 @@ public class MissionManager{
 	}
 	
 	//open mystery box
-	public void OnMysterBoxOpen(){
+	public void OnMysteryBoxOpen(){
 		_missionSet.OnEvent(MissionTask.MissionEvents.OpenMysteryBox, 1f);
 	}
 	

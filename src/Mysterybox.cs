@@ -11,7 +11,7 @@ public class Mysterybox : MonoBehaviour {
 	public GameObject[] RevealEffects;
 	private bool _CancelTap=false;
 	public Text KeycardCount;
-	bool isBoxOpenning=false;
+	bool isBoxOpening=false;
 	public GameObject[] PrizesPrefabs;
 	public Text TapToUnlock;
 	public GameObject KeycardIcon;
@@ -39,8 +39,8 @@ public class Mysterybox : MonoBehaviour {
 
 	// a box closed while it opens gives its keycard back, no prize was won
 	private void OnDisable(){
-		if(isBoxOpenning){
-			isBoxOpenning=false;
+		if(isBoxOpening){
+			isBoxOpening=false;
 			SessionManager.current.KeyCards++;
 		}
 	}
@@ -75,7 +75,7 @@ public class Mysterybox : MonoBehaviour {
 	}
 
 	private void OpenMysteryBox(Collider box){
-		if(isBoxOpenning){
+		if(isBoxOpening){
 			return;
 		}
 		if(!box.enabled){
@@ -94,7 +94,7 @@ public class Mysterybox : MonoBehaviour {
 
 
 
-		isBoxOpenning=true;
+		isBoxOpening=true;
 		box.enabled=false;
 		SessionManager.current.KeyCards--;
 		KeycardCount.text = "x " + SessionManager.current.KeyCards.ToString();
@@ -217,7 +217,7 @@ public class Mysterybox : MonoBehaviour {
 
 
 
-		isBoxOpenning=false;
+		isBoxOpening=false;
 		yield return null;
 	}
 
@@ -264,7 +264,7 @@ public class Mysterybox : MonoBehaviour {
 			}
 		}
 
-		MissionManager.current.OnMysterBoxOpen();
+		MissionManager.current.OnMysteryBoxOpen();
 	}
 
 	private GameObject GetPrefabByName(string _name){

@@ -84,7 +84,7 @@ public class Rhinbo : MonoBehaviour
 	public float RageModeActiveTime;
     #endregion
     private float _dodgeTurnAmount;
-    private bool _stopDogdeTurn;
+    private bool _stopDodgeTurn;
     private float _rageModeTintAmount = 1f;
     private float _rageModeTintDirection = -1f;
     void Awake() {
@@ -124,13 +124,13 @@ public class Rhinbo : MonoBehaviour
 				GameManager.current.SpawnTrack(lastSpawnedTrack, "R-Spawn");
 			}
 		}
-		GameObject _nextSapwn = GameManager.current.GetNextSpawnedTrack();
+		GameObject _nextSpawn = GameManager.current.GetNextSpawnedTrack();
 		_currentLane = 0;
 		_ground = Vector3.zero;
 
-		myTransform.position = _nextSapwn.transform.position + Vector3.up + _nextSapwn.transform.forward
+		myTransform.position = _nextSpawn.transform.position + Vector3.up + _nextSpawn.transform.forward
 		                       * -495;
-		myTransform.localRotation = _nextSapwn.transform.localRotation;
+		myTransform.localRotation = _nextSpawn.transform.localRotation;
 
 		for (int i = 0; i < 2; i++) {
 			RageModeObstacleHitEffects[i].transform.position = myTransform.position
@@ -450,7 +450,7 @@ public class Rhinbo : MonoBehaviour
 							_isDodging = false;
 							_animator.SetFloat("Turn", 0);
 							_dodgeTurnAmount = 0;
-						} else if (Mathf.Abs(_dodgeTurnAmount) > 0 && _stopDogdeTurn) {
+						} else if (Mathf.Abs(_dodgeTurnAmount) > 0 && _stopDodgeTurn) {
 							_dodgeTurnAmount = Mathf.Lerp(_dodgeTurnAmount, 0f, 10f * Time.deltaTime);
 							_animator.SetFloat("Turn", _dodgeTurnAmount);
 						}
@@ -477,7 +477,7 @@ public class Rhinbo : MonoBehaviour
 							_isDodging = false;
 							_animator.SetFloat("Turn", 0);
 							_dodgeTurnAmount = 0;
-						} else if (Mathf.Abs(_dodgeTurnAmount) > 0 && _stopDogdeTurn) {
+						} else if (Mathf.Abs(_dodgeTurnAmount) > 0 && _stopDodgeTurn) {
 							_dodgeTurnAmount = Mathf.Lerp(_dodgeTurnAmount, 0f, 10f * Time.deltaTime);
 							_animator.SetFloat("Turn", _dodgeTurnAmount);
 						}
@@ -828,7 +828,7 @@ public class Rhinbo : MonoBehaviour
 
 	private void CollectPickups(GameObject _item) {
 		if (_item.name == "Money Bag") {
-			UIManager.current.OnCoinBagColllect();
+			UIManager.current.OnCoinBagCollect();
 		}
 
 		if (_item.name == "Magnet") {
@@ -1097,7 +1097,7 @@ public class Rhinbo : MonoBehaviour
 			return;
 		}
 		if (_currentLane <= 0) {
-			_stopDogdeTurn = false;
+			_stopDodgeTurn = false;
 			StartCoroutine(_DodgeRight());
 			_isDodging = true;
 			SoundManager.current.PlayDodge();
@@ -1113,7 +1113,7 @@ public class Rhinbo : MonoBehaviour
 			yield return null;
 
 		}
-		_stopDogdeTurn = true;
+		_stopDodgeTurn = true;
 		yield return null;
 	}
 
@@ -1124,7 +1124,7 @@ public class Rhinbo : MonoBehaviour
 			return;
 		}
 		if (_currentLane >= 0) {    
-			_stopDogdeTurn = false;
+			_stopDodgeTurn = false;
 			StartCoroutine(_DodgeLeft());
 			_isDodging = true;
 			_currentLane--;
@@ -1139,7 +1139,7 @@ public class Rhinbo : MonoBehaviour
 			_animator.SetFloat("Turn", _dodgeTurnAmount);
 			yield return null;
 		}
-		_stopDogdeTurn = true;
+		_stopDodgeTurn = true;
 		yield return null;
 	}
 

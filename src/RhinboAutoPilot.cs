@@ -72,7 +72,7 @@ public class RhinboAutoPilot : MonoBehaviour
 			if ( Rhinbo.current._junctionName.Contains("L") ) direction+="L";
 			if ( Rhinbo.current._junctionName.Contains("R") ) direction+="R";
 
-			string pickedDirecion = direction.Substring(Random.Range(0,direction.Length),1);
+			string pickedDirection = direction.Substring(Random.Range(0,direction.Length),1);
 
 			if ( Navigation.Length > 0 )
 			{
@@ -96,8 +96,8 @@ public class RhinboAutoPilot : MonoBehaviour
 			}
 			else
 			{
-				if ( pickedDirecion == "R" ) StartCoroutine(_TurnRight());
-				if ( pickedDirecion == "L" ) StartCoroutine(_TurnLeft());
+				if ( pickedDirection == "R" ) StartCoroutine(_TurnRight());
+				if ( pickedDirection == "L" ) StartCoroutine(_TurnLeft());
 			}
 
 			// reset:

@@ -71,13 +71,13 @@ public class RhinboSensor : MonoBehaviour
 		{
 			_counter--;
 
-			int removeIndex = collider.gameObject.GetInstanceID();
+			int removeInstanceId = collider.gameObject.GetInstanceID();
 
 			for ( int i=0;i<colliders.Count;i++)
 			{
 				if ( colliders[i].activeSelf )
 				{
-					if ( colliders[i].GetInstanceID() == removeIndex )
+					if ( colliders[i].GetInstanceID() == removeInstanceId )
 					{
 						colliders.RemoveAt(i);
 					}

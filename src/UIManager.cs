@@ -1280,12 +1280,12 @@ public class UIManager : MonoBehaviour
         yield return null;
     }
 
-    public void OnCoinBagColllect()
+    public void OnCoinBagCollect()
     {
-        StartCoroutine(_OnCoinBagColllect());
+        StartCoroutine(_OnCoinBagCollect());
     }
 
-    private IEnumerator _OnCoinBagColllect()
+    private IEnumerator _OnCoinBagCollect()
     {
         int _reward = 50;
         if (UnityEngine.Random.Range(0, 4) == 1)

@@ -597,12 +597,12 @@ namespace Elreno.Adrotator
 			return list.ToArray();
 		}
 
-		string GenerateUniqueId(int lenght)
+		string GenerateUniqueId(int length)
 		{
 			string allowedChars = "0123456789abcdefghijklmnopqrstuvwxABCDEFGHIJKLMNOPQRSTUVWXYZ";
 
 			string result = "";
-			for (int i = 0; i < lenght; i++)
+			for (int i = 0; i < length; i++)
 			{
 				// Random.Range with ints excludes the upper bound, so the index stays within the
 				// 60 allowed characters.

@@ -257,7 +257,7 @@ namespace Elreno.Adrotator
 
 			if ((Time.time - lastInterstitialShown) > interstitialsInterval || lastInterstitialShown == 0 || noDelay)
 			{
-				if (ShowInterstitalByName(AdRotatorConfig.current.getNextInterstitialNetwork("")))
+				if (ShowInterstitialByName(AdRotatorConfig.current.getNextInterstitialNetwork("")))
 				{
 					lastInterstitialShown = Time.time;
 					// Refills the interstitial cache a few seconds after a show.
@@ -273,7 +273,7 @@ namespace Elreno.Adrotator
 		/// ends because getNextInterstitialNetwork only moves forward and returns an empty name
 		/// past the end, and the lists hold no duplicates.
 		/// </summary>
-		private bool ShowInterstitalByName(string networkName)
+		private bool ShowInterstitialByName(string networkName)
 		{
 			if (networkName == "")
 				return false;
@@ -287,7 +287,7 @@ namespace Elreno.Adrotator
 				return true;
 			}
 			else
-				return ShowInterstitalByName(AdRotatorConfig.current.getNextInterstitialNetwork(networkName));
+				return ShowInterstitialByName(AdRotatorConfig.current.getNextInterstitialNetwork(networkName));
 		}
 
 		private void RequestVideoByNetwork(string networkName)
