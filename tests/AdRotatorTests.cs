@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
-// The ad rotator (job 23) and the rules of its configuration (issue 6), through AdRotatorConfig and MyAdRotator.
+// The ad rotator and the rules of its configuration, through AdRotatorConfig and MyAdRotator.
 public class AdRotatorTests
 {
 	const string Start = Host.Menu;
@@ -45,7 +45,7 @@ public class AdRotatorTests
 		return server;
 	}
 
-	// Job 23: a configuration from a URL is applied and cached; game over shows the first network that is on
+	// A configuration from a URL is applied and cached; game over shows the first network that is on
 	// (facebook is off), and the save-me video comes from the first video network that is on (chartboost is off).
 	[Fact]
 	public void AConfigurationFromAUrlPicksTheInterstitialAndTheSaveMeVideo()

@@ -2,7 +2,7 @@ using Xunit;
 
 public class LoadingTests
 {
-	// Job 1: splash, the intro slides on the first launch only, then the Game scene's menu.
+	// Splash, the intro slides on the first launch only, then the Game scene's menu.
 	[Fact]
 	public void IntroSlidesInOnlyOnTheFirstLaunchThenTheMenuLoads()
 	{

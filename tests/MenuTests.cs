@@ -12,7 +12,7 @@ public class MenuTests
 	// decline the save-me, leave the missions window if a mission is done, and let the count-up end
 	internal const string GameOver = "click SaveMe.OnSkipClick; click UIManager.OnForwardButtonPressed; wait 3";
 
-	// Job 11: a death opens the save-me window; paying a buck revives Rhinbo running on the next track.
+	// A death opens the save-me window; paying a buck revives Rhinbo running on the next track.
 	[Fact]
 	public void PayingBucksAtTheSaveMeWindowRevivesOnTheNextTrack()
 	{
@@ -26,7 +26,7 @@ public class MenuTests
 		Assert.Contains("Bucks: 4", after);
 	}
 
-	// Issue 5: a video revives; the next save-me costs twice as much; too few bucks open the bucks shop,
+	// A video revives; the next save-me costs twice as much; too few bucks open the bucks shop,
 	// and back returns to the save-me window with no bucks spent.
 	[Fact]
 	public void VideoRevivesThenThePriceDoublesAndTooFewBucksOpenTheShop()
@@ -48,7 +48,7 @@ public class MenuTests
 		Assert.Contains("Buttons: ShopButton RetryButton HomeButton", shows[4]);
 	}
 
-	// Issue 5: the save-me countdown runs down and ends the run, no bucks taken.
+	// The save-me countdown runs down and ends the run, no bucks taken.
 	[Fact]
 	public void SaveMeCountdownEndsTheRun()
 	{
@@ -63,7 +63,7 @@ public class MenuTests
 		Assert.Contains("Bucks: 5", last);
 	}
 
-	// Job 11: falling off the track ends the run at once, with no save-me window.
+	// Falling off the track ends the run at once, with no save-me window.
 	[Fact]
 	public void FallingOffTheTrackEndsTheRunWithoutSaveMe()
 	{
@@ -73,7 +73,7 @@ public class MenuTests
 		Assert.Matches(@"Rhinbo: pos \(.*, -\d{2,}\.\d, .* dead", output);
 	}
 
-	// Job 12: game over counts the score up, keeps the best, sorts the top three, banks the coins,
+	// Game over counts the score up, keeps the best, sorts the top three, banks the coins,
 	// submits the score, sends the analytics event and shows an interstitial.
 	[Fact]
 	public void GameOverCountsUpSubmitsAndBanksTheRun()
@@ -94,7 +94,7 @@ public class MenuTests
 		Assert.EndsWith("\n1000\n" + score + "\n100\n" + (5 + int.Parse(coins)) + "\n", output);
 	}
 
-	// Job 13: retry loads a new Game scene that starts running by itself; home loads the menu.
+	// Retry loads a new Game scene that starts running by itself; home loads the menu.
 	[Fact]
 	public void RetryRunsAgainAndHomeShowsTheMenu()
 	{
@@ -109,7 +109,7 @@ public class MenuTests
 		Assert.Contains("Rhinbo: pos (0.0, 0.0, -480.0) distance 0.0 lane 0 speed 30.0 standing", shows[2]);
 	}
 
-	// Job 14: pause stops time and shows the missions window titled Paused; Escape resumes.
+	// Pause stops time and shows the missions window titled Paused; Escape resumes.
 	[Fact]
 	public void PauseStopsTimeAndEscapeResumes()
 	{
@@ -126,7 +126,7 @@ public class MenuTests
 		Assert.NotEqual(positions[1], positions[2]);
 	}
 
-	// Job 16: a run that ends with a keycard opens the mystery box; a tapped box gives the prize its text
+	// A run that ends with a keycard opens the mystery box; a tapped box gives the prize its text
 	// names and spends the keycard.
 	[Fact]
 	public void KeycardOpensTheMysteryBoxAfterTheRunAndABoxGivesAPrize()
@@ -145,7 +145,7 @@ public class MenuTests
 			Assert.Equal(i == named ? int.Parse(prize.Groups[1].Value) : 0, values[i]);
 	}
 
-	// Job 16 rules: from the menu, one keycard opens one box; an open box stays open; with no keycard
+	// From the menu, one keycard opens one box; an open box stays open; with no keycard
 	// left a box asks for more; forward returns to the menu.
 	[Fact]
 	public void MysteryBoxFromTheMenuSpendsOneKeycardPerBox()
@@ -158,7 +158,7 @@ public class MenuTests
 		Assert.StartsWith("Menu\nButtons: TapToPlayText", shows[3]);
 	}
 
-	// Job 16 rules: a box shown again is closed and can be opened again; a box closed while it opens gives the
+	// A box shown again is closed and can be opened again; a box closed while it opens gives the
 	// keycard back, and the next box opens.
 	[Fact]
 	public void BoxesShownAgainOpenAgainAndAClosedOpeningGivesTheKeycardBack()
@@ -171,7 +171,7 @@ public class MenuTests
 		Assert.Contains("Window MysteryBoxes: Keycards=x 0 | Prize=You got ", output);
 	}
 
-	// Job 16 rule: with a keycard left, forward from the game-over missions window shows the mystery box again.
+	// With a keycard left, forward from the game-over missions window shows the mystery box again.
 	[Fact]
 	public void ForwardFromTheGameOverMissionsShowsTheMysteryBoxWhileKeycardsRemain()
 	{
@@ -184,7 +184,7 @@ public class MenuTests
 		Assert.StartsWith("MysteryBox\nWindow MysteryBoxes: Keycards=x 1 |", shows[2]);
 	}
 
-	// Job 20: after long play with a new best the rate window comes, once a session when declined;
+	// After long play with a new best the rate window comes, once a session when declined;
 	// rate opens the store page, and after that the window never comes again.
 	[Fact]
 	public void RateWindowOpensTheStorePageOnce()

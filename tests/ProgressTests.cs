@@ -6,7 +6,7 @@ public class ProgressTests
 {
 	const string Menu = MenuTests.Menu;
 
-	// Job 15: jumps and the score move the missions on (300 points in one run: open at 170, done past the car at 366);
+	// Jumps and the score move the missions on (300 points in one run: open at 170, done past the car at 366);
 	// a done mission's bonus is collected, two are skipped for 3000 coins each; the full bar levels up (score multiplier x2)
 	// to the next mission set, kept after a restart.
 	[Fact]
@@ -34,7 +34,7 @@ public class ProgressTests
 		Assert.Contains("Rank=Level 2 : Novice", again);
 	}
 
-	// Job 15 rule: skipping a mission with fewer than 3000 coins opens the coin shop and skips nothing.
+	// Skipping a mission with fewer than 3000 coins opens the coin shop and skips nothing.
 	[Fact]
 	public void SkippingAMissionWithoutEnoughCoinsOpensTheCoinShop()
 	{
@@ -47,7 +47,7 @@ public class ProgressTests
 		Assert.Contains("Goal1=Score 300 Points in one run | Task1=300 Remaining | [Skip1] | Goal2=Jump 20 times in total | Task2=20 Remaining | [Skip2]", shows[2]);
 	}
 
-	// Job 24: the save data carries a hash; a changed string is refused, the exported one restores.
+	// The save data carries a hash; a changed string is refused, the exported one restores.
 	[Fact]
 	public void SaveDataRestoresOnlyAnUnchangedString()
 	{
@@ -64,7 +64,7 @@ public class ProgressTests
 		Assert.Equal("1234\n", host.Run("get SessionManager.current.Coins"));
 	}
 
-	// Issue 9: the first run's score becomes the best with "new best"; a higher later run shows
+	// The first run's score becomes the best with "new best"; a higher later run shows
 	// "new best" and raises it; a lower one leaves it; it is kept after a restart.
 	[Fact]
 	public void BestScoreIsKeptFromTheFirstRunAndRaisedByAHigherOne()

@@ -32,7 +32,7 @@ public class RunTests
 		return output;
 	}
 
-	// Job 2: a tap on the menu starts the run, with the speed cap and acceleration of the ad configuration.
+	// A tap on the menu starts the run, with the speed cap and acceleration of the ad configuration.
 	[Fact]
 	public void TapOnTheMenuStartsTheRunWithTheAdConfigurationsSpeed()
 	{
@@ -44,7 +44,7 @@ public class RunTests
 		Assert.Contains("\n61\n0.12\n", o);
 	}
 
-	// Job 3: jump rises and lands, dodge, slide, charge, the Jump and Slide mission counts; a turn at a junction;
+	// Jump rises and lands, dodge, slide, charge, the Jump and Slide mission counts; a turn at a junction;
 	// a slide cut short by a jump leaves the next slide standing up again.
 	[Fact]
 	public void KeysJumpDodgeSlideChargeAndTurnAtAJunction()
@@ -67,7 +67,7 @@ public class RunTests
 		Assert.Matches(@"Rhinbo: pos \(\S+, \S+, 1492\.5\) distance \S+ lane -1 ", o); // in a lane of the left road (maybe blocked)
 	}
 
-	// Job 4: the score grows by the distance times the multiplier; the distance meter shows the best score to beat.
+	// The score grows by the distance times the multiplier; the distance meter shows the best score to beat.
 	[Fact]
 	public void ScoreIsDistanceTimesMultiplierAndTheMeterCountsDownToTheBest()
 	{
@@ -81,7 +81,7 @@ public class RunTests
 		Assert.InRange(Num(o, @"target Best Score (\d+)") + score, 1999, 2001);
 	}
 
-	// Job 5: coins count 1, redcoins 2, bluecoins 3; with the coin multiplier each counts twice, the magnet pulls coins from the next lane.
+	// Coins count 1, redcoins 2, bluecoins 3; with the coin multiplier each counts twice, the magnet pulls coins from the next lane.
 	[Fact]
 	public void CoinsCountByColourDoubleWithTheMultiplierAndTheMagnetPullsThem()
 	{
@@ -94,7 +94,7 @@ public class RunTests
 		Assert.Contains("SessionCoins: 24 ", o);
 	}
 
-	// Job 6: each pickup of the left lane does its job and counts for its missions (set 7: a Big Buck, a Keycard).
+	// Each pickup of the left lane does its job and counts for its missions (set 7: a Big Buck, a Keycard).
 	[Fact]
 	public void EachPickupTakesEffectAndCountsForItsMission()
 	{
@@ -108,7 +108,7 @@ public class RunTests
 		Assert.Contains("Bucks: 1\n1\n1\n=> 100\n=> 100\n", o);
 	}
 
-	// Job 7: the rage bar fills, a double tap when full starts rage, rage smashes the wall and ends; an insta-rage starts it at once.
+	// The rage bar fills, a double tap when full starts rage, rage smashes the wall and ends; an insta-rage starts it at once.
 	[Fact]
 	public void RageFromAFullBarOrAnInstaRageSmashesTheWallThenEnds()
 	{
@@ -128,7 +128,7 @@ public class RunTests
 		Assert.Matches(@"instarages 0 x \| rage bar 1\.00\n.* running rage\n", o);
 	}
 
-	// Job 8: head start (auto-pilot, invincible, at the speed cap) and score booster (multiplier +2) used at the start.
+	// Head start (auto-pilot, invincible, at the speed cap) and score booster (multiplier +2) used at the start.
 	[Fact]
 	public void BoostersAtTheStartGiveHeadStartAndScoreMultiplierPlusTwo()
 	{
@@ -142,7 +142,7 @@ public class RunTests
 		Assert.Matches(@"score booster 13\.5s\n.* speed 30\.\d running\n", o);
 	}
 
-	// Job 9: a wall kills, a car kills; a charge smashes it, the CarTrigger starts cars, a ground pound smashes those near; bonus points.
+	// A wall kills, a car kills; a charge smashes it, the CarTrigger starts cars, a ground pound smashes those near; bonus points.
 	[Fact]
 	public void WallAndCarKillButChargeAndGroundPoundSmashCarsForBonus()
 	{
@@ -167,7 +167,7 @@ public class RunTests
 		Assert.InRange(Num(o, @"Score: (\d+)[^\n]*\n$") - distance, 399, 401); // 100 for the charge, 100 + 200 for the pound
 	}
 
-	// Job 10: running on, the S-Spawn puts the next track ahead; entering it raises the level and removes Start-S.
+	// Running on, the S-Spawn puts the next track ahead; entering it raises the level and removes Start-S.
 	[Fact]
 	public void RunningOnSpawnsTheNextTrackAndEnteringItRemovesTheOld()
 	{
@@ -178,7 +178,7 @@ public class RunTests
 		Assert.Matches(@"\(\S+, -\d+\.\d, 4\d\d\.\d\)\n$", o); // Start-S is gone: nothing to stand on
 	}
 
-	// Job 25: the auto-pilot of a long head start jumps, dodges and charges by itself past the obstacles, and turns at a junction.
+	// The auto-pilot of a long head start jumps, dodges and charges by itself past the obstacles, and turns at a junction.
 	[Fact]
 	public void AutoPilotPassesObstaclesAndTurnsAtAJunction()
 	{
@@ -192,7 +192,7 @@ public class RunTests
 		Assert.Matches(@"\n\(0\.0, (90|270)\.0, 0\.0\)\n", o);
 	}
 
-	// Job 26: the camera follows 10 behind and 7.5 above; the shadow follows on the ground and hides in a jump; coins spin.
+	// The camera follows 10 behind and 7.5 above; the shadow follows on the ground and hides in a jump; coins spin.
 	[Fact]
 	public void CameraAndShadowFollowRhinboAndCoinsSpin()
 	{

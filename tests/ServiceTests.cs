@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Jackets, shops, settings, leaderboards and the tutorial (jobs 17, 18, 19, 21, 22).
+// Jackets, shops, settings, leaderboards and the tutorial.
 public class ServiceTests
 {
 	const string Start = Host.Menu;
@@ -15,7 +15,7 @@ public class ServiceTests
 		return output.Split("GameScreen: ").Skip(1).ToArray();
 	}
 
-	// Job 17: buy and upgrade the head start jacket: no bonus until it is equipped; then its level 2 adds 3 s to the head start.
+	// Buy and upgrade the head start jacket: no bonus until it is equipped; then its level 2 adds 3 s to the head start.
 	[Fact]
 	public void AJacketIsBoughtUpgradedAndEquippedAndLengthensTheHeadStart()
 	{
@@ -33,7 +33,7 @@ public class ServiceTests
 		Assert.Contains("head start 8.0s", s[3]);
 	}
 
-	// Rule (job 17): the magnet jacket's upgrades cost FREE, 4000, 8000, 16000 up to Max level; too few coins open the
+	// The magnet jacket's upgrades cost FREE, 4000, 8000, 16000 up to Max level; too few coins open the
 	// coin shop, and Back returns to the ME window.
 	[Fact]
 	public void JacketUpgradesEndAtMaxLevelAndTooFewCoinsOpenTheCoinShop()
@@ -55,7 +55,7 @@ public class ServiceTests
 		Assert.Contains("[BuyButton] | BuyCost=8000", s[4]);
 	}
 
-	// Job 18: the booster shop, its coin and bucks shops, Back, Escape, and Forward out of the mystery boxes.
+	// The booster shop, its coin and bucks shops, Back, Escape, and Forward out of the mystery boxes.
 	[Fact]
 	public void ShopWindowsOpenAndBackEscapeAndForwardReturnToTheRightScreen()
 	{
@@ -76,7 +76,7 @@ public class ServiceTests
 		Assert.EndsWith("\nQuit\n", s[8]); // Escape on the menu quits the game
 	}
 
-	// Job 19: sound and music off, their icons and volumes, kept across a restart; music on again; Back closes them on game over.
+	// Sound and music off, their icons and volumes, kept across a restart; music on again; Back closes them on game over.
 	[Fact]
 	public void SoundAndMusicTurnOffAndStayOffAfterARestart()
 	{
@@ -99,7 +99,7 @@ public class ServiceTests
 		Assert.Contains("Buttons: ShopButton RetryButton HomeButton", over);
 	}
 
-	// Job 21: two level-ups (the first reports no achievement, the second achievement 0), connect on game over, and
+	// Two level-ups (the first reports no achievement, the second achievement 0), connect on game over, and
 	// the leaderboards list the best score and the achievement.
 	[Fact]
 	public void LevelUpsReportAchievementsConnectSwapsTheButtonsAndLeaderboardsShowThem()
@@ -124,7 +124,7 @@ public class ServiceTests
 		Assert.Matches(@"Leaderboards: best score [1-9]\d*, achievements 0 \(100%\)", after);
 	}
 
-	// Job 22: the first run shows the Jump, Slide, Left and Right arrows; the Rage lesson's double tap completes it.
+	// The first run shows the Jump, Slide, Left and Right arrows; the Rage lesson's double tap completes it.
 	[Fact]
 	public void TheTutorialShowsItsArrowsAndRageCompletesIt()
 	{
@@ -144,7 +144,7 @@ public class ServiceTests
 		Assert.DoesNotContain(" dead", output);
 	}
 
-	// Rule (job 22): a death in the tutorial skips the save-me window, and the next start is the tutorial again.
+	// A death in the tutorial skips the save-me window, and the next start is the tutorial again.
 	[Fact]
 	public void ADeathInTheTutorialGoesToGameOverAndTheTutorialComesBack()
 	{
